@@ -79,6 +79,7 @@ namespace RenraVio
 		public bool verboseData;
 		[Header("Server")]
 		public ServerTypeSelect serverType;
+		public string serverUrl;
 
 		/// <summary>
 		/// Always true, so every branch that checks it takes the sheet path and the

@@ -151,9 +151,7 @@ namespace RenraVio
 				}
 				set
 				{
-					// Ignores the assigned value and always adds one to the stored count, so any
-					// assignment counts as exactly one battle.
-					state[2] = (NBattles + 1).ToString();
+					state[2] = value.ToString();
 				}
 			}
 		}

@@ -31,7 +31,7 @@ namespace RenraVio
             return LoadFromJSON<T>(dataAsString);
         }
 
-        public void SavePersistentData<T>(String key, T data, bool toResources = false, bool withEncryption = true)
+        public void SavePersistentData<T>(String key, T data, bool toResources = false, bool withEncryption = true, bool logging = false)
         {
             // Resource data is always plain text, so encryption is switched off for it.
             if (toResources) withEncryption = false;
@@ -55,9 +55,10 @@ namespace RenraVio
 
             SaveData.Write(finalData);
             SaveData.Close();
+            if (logging) Debug.Log("Saved data with key " + key);
         }
 
-        public T LoadPersistentData<T>(String key, bool fromResources = false, bool withEncryption = true)
+        public T LoadPersistentData<T>(String key, bool fromResources = false, bool withEncryption = true, bool logging = false)
         {
             // Mirrors the save rule: resource data is read as plain JSON.
             if (fromResources) withEncryption = false;
@@ -84,6 +85,7 @@ namespace RenraVio
                 // Decryption must use the same pass that SavePersistentData encrypted with.
                 var finalData = withEncryption ? StringCipher.Decrypt(jsonData, encryption_pass) : jsonData;
                 var data = JsonUtility.FromJson<T>(finalData);
+                if (logging) Debug.Log("Loaded data with key " + key);
 
                 return data;
             }

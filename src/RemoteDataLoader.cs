@@ -55,6 +55,9 @@ namespace RenraVio
                     break;
             }
 
+            if (!string.IsNullOrEmpty(ConfigManager.AppConfig.serverUrl))
+                server = ConfigManager.AppConfig.serverUrl;
+
             initialized = true;
         }
 

@@ -181,11 +181,11 @@ namespace RenraVio.Battle
             // Roll for elemental power
             if (aiUnit.elementalAttackType == ElementalAttackType.None)
             {
-                // Picks Strong with probability aiStrongPowerChance, otherwise Weak. The roll
+                // Picks Strong with probability aiStrongPowerChance, otherwise Normal. The roll
                 // sticks until the power is used.
                 aiUnit.elementalAttackType = UnityEngine.Random.value <= ConfigManager.I.battleConfig.aiStrongPowerChance
                     ? ElementalAttackType.Strong
-                    : ElementalAttackType.Weak;
+                    : ElementalAttackType.Normal;
 
                 if (verbose)
                 {

@@ -195,8 +195,9 @@ namespace RenraVio.Battle
 		}
         #endregion
 
-        public void SetMatchType(MatchType matchType, bool showResultsScreen = true)
+        public void SetMatchType(MatchType matchType, bool showResultsScreen = true, bool ignoreIfAlreadySet = false)
         {
+            if (ignoreIfAlreadySet && MatchConfig.MatchType == matchType) return;
             MatchConfig.MatchType = matchType;
             MatchConfig.showResultsScreen = showResultsScreen;
         }

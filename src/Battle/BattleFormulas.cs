@@ -284,7 +284,7 @@ namespace RenraVio.Battle
 			
 
 			float elementalDamage = 0f;
-			if (actionType != BattleActionType.EnergyAbsorption)
+			if (actionType != BattleActionType.PhysicalAttack)
 			{
 				//Formula means: Attack x (Defense - (Defense/Attack))
 				elementalDamage = attackElemental * baseMultiplier * ((defenseMultipier) - (RoundedPower(70, defendingUnit.UnitData.Level) * (1f / attackElemental))) / (defenseMultipier); //Replaces defence elemental with workable value
@@ -295,7 +295,7 @@ namespace RenraVio.Battle
 			damage *= ConfigManager.BattleConfig.bigNumbersMultiplier;
 
 			float elementalDamageFromHyper = 0;
-			if (actionType != BattleActionType.EnergyAbsorption)
+			if (actionType != BattleActionType.PhysicalAttack)
 			{ 
 				//Formula means: Attack x (Defense - (Defense/Attack))
 				elementalDamageFromHyper = RoundedPower(90, defendingUnit.UnitData.Level) * baseMultiplier * ((defenseMultipier) - (defenceElemental * (1f / RoundedPower(90, defendingUnit.UnitData.Level)))) / (defenseMultipier); //Replace attack with workable value

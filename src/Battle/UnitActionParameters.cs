@@ -22,7 +22,11 @@ namespace RenraVio.Battle
         /// <summary>
         /// Tipo de accion que se realizará
         /// </summary>
-        public ElementalAttackType elementalAttackTypePlaceholderRemoved_DO_NOT_USE_PLACEHOLDER;
+        public ElementalAttackType elementalAttackType;
+
+        public BattleActionType actionType;
+
+        public bool isFocusAttack;
     }
 
 }

@@ -30,7 +30,7 @@ namespace RenraVio.UI {
         public IEnumerator WaitForEndTriggerCO() {
             // Any trigger not listed ends the step immediately.
             switch(exitTrigger) {
-                case TutorialTrigger.Delayed:
+                case TutorialTrigger.Timed:
                     yield return new WaitForSeconds(duration);
                     break;
                 case TutorialTrigger.ClickAnywhere:

@@ -5,12 +5,6 @@ using UnityEngine.UI;
 
 namespace RenraVio.UI
 {
-	public enum InfoTabType
-	{
-		Info,
-		Combat
-	}
-
 	/// <summary>
 	/// Detail screen for the item selected in the session; it switches between the locked and
 	/// unlocked panels and between the Info and Combat tabs.

@@ -9,8 +9,8 @@ namespace RenraVio.UI {
         public MatchType matchType;
 
         /// <summary>
-        /// Tutorial overrides challenge, which overrides random; MatchType.None still sets a type
-        /// but does not send it.
+        /// Tutorial overrides challenge, which overrides random; Training still sets its type but
+        /// shows no results screen.
         /// </summary>
         protected override void OnTrigger() {            
             var newMatchType = matchType;
@@ -21,7 +21,7 @@ namespace RenraVio.UI {
             if (DataManager.I.profileManager.IsTutorial) {
                 newMatchType = MatchType.Tutorial;
             }
-            if (matchType == MatchType.None) {
+            if (matchType == MatchType.Training) {
                 send = false;
             }
             DataManager.I.matchManager.SetMatchType(newMatchType, send);

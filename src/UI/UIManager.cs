@@ -57,9 +57,10 @@ namespace RenraVio.UI
 			DontDestroyOnLoad(gameObject);
 		}
 
-        public void ShowMenu(UIMenuType menuType, bool skipAnimation = false)
+        public void ShowMenu(UIMenuType menuType, bool skipAnimation = false, bool playSFX = false)
         {
             if (menuType == UIMenuType.NONE) return; //shortcut for "no menu to show" callers
+            if (playSFX) SFXManager.I.PlaySFX(UISound.Generic);
 
             StartCoroutine(ShowMenuCO(menuType, skipAnimation));
         }
@@ -139,11 +140,12 @@ namespace RenraVio.UI
             onChangeMenu.Trigger(menuType);
         }
 
-        public void CloseLatestModal(bool forceHidden = false)
+        public void CloseLatestModal(bool forceHidden = false, bool withSound = false)
         {
             if (modalMenuStack.Count > 0)
             {
                 UIMenu menu = modalMenuStack.Pop();
+                if (withSound) SFXManager.I.PlaySFX(UISound.BackExit);
 
                 if (forceHidden)
                     menu.ForceHiding();

@@ -26,7 +26,7 @@ namespace RenraVio.UI
 			var unitData = Singleton<DataManager>.I.unitManager.GetPlayerUnitData(key);
 			
 			//Get text
-			skillText.GetTextUI("name_skill" + (skillNumber + 1) + "_" + unitData.ItemKey);
+			Localization.GetTextUI(skillText, "name_skill" + (skillNumber + 1) + "_" + unitData.ItemKey);
 
 			//Get image
 			var skillIcon = DataLoader.LoadSkillIcon(unitData.Element, skillNumber + 1);

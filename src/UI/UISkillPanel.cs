@@ -56,7 +56,7 @@ namespace RenraVio.UI
 				skill1Stats.SetActive(true);
 				skill2Stats.SetActive(false);
 				skill1Button.GetComponent<Image>().color = Color.gray;
-				descriptionText.GetTextUI("desc_skill1_" +  UISession.I.currentSelectedItem.key);
+				Localization.GetTextUI(descriptionText, "desc_skill1_" +  UISession.I.currentSelectedItem.key);
 				Open();
 			}
 		}
@@ -70,7 +70,7 @@ namespace RenraVio.UI
 				skill1Stats.SetActive(false);
 				skill2Stats.SetActive(true);
 				skill2Button.GetComponent<Image>().color = Color.gray;
-				descriptionText.GetTextUI("desc_skill2_" +  UISession.I.currentSelectedItem.key);
+				Localization.GetTextUI(descriptionText, "desc_skill2_" +  UISession.I.currentSelectedItem.key);
 				Open();
 			}
 		}

@@ -14,7 +14,7 @@ namespace RenraVio.Battle.UI
     public IEnumerator ShowForUnitCO(BattleUnitView battleUnitView)
     {
       // A scale of -1 mirrors the overlay for enemy units.
-      int unitDir = battleUnitView.Slot.position == TeamSlotPosition.Player ? 1 : -1;
+      int unitDir = battleUnitView.Slot.position == BattlePosition.Left ? 1 : -1;
       transform.localScale = new Vector3(unitDir, 1f, 1f);
 
       int dy = battleUnitView.BattleUnit.UnitData.ViewData.focus_dy;

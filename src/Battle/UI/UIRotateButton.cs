@@ -32,8 +32,8 @@ namespace RenraVio.Battle.UI
       var team = BattleManager.I.PlayerBattleTeam;
       // Each button disables while either direction is pending, so only one rotation is queued at
       // a time. It glows only for its own direction.
-      var actionType = direction == RotationDirection.Left ? BattleActionType.RotateLeft : BattleActionType.RotateRight;
-      var actionTypeInv = direction == RotationDirection.Left ? BattleActionType.RotateRight : BattleActionType.RotateLeft;
+      var actionType = direction == RotationDirection.Clockwise ? BattleActionType.RotateClockwise : BattleActionType.RotateCounterClockwise;
+      var actionTypeInv = direction == RotationDirection.Clockwise ? BattleActionType.RotateCounterClockwise : BattleActionType.RotateClockwise;
 
       var isPending = BattleManager.I.IsTeamActionPending(team, actionType);
       var isPendingInv = BattleManager.I.IsTeamActionPending(team, actionTypeInv);

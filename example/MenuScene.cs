@@ -1,0 +1,80 @@
+// The host's part: builds the "Menu" scene as the game's scene holds it — the Statics root with
+// the managers the code reaches as singletons, and the interface root with one UIMenu per menu
+// type, each holding the screen components that read from it.
+using System;
+using RenraVio.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static RenraVio.Example.SceneKit;
+
+namespace RenraVio.Example
+{
+	public static partial class MenuScene
+	{
+		public static void Build()
+		{
+			Transform statics = BuildStatics();
+			Node("EventSystem").AddComponent<EventSystem>();
+			Node("Main Camera").AddComponent<Camera>();
+
+			UIManager ui = Add<UIManager>(Node("UI"));
+			ui.startMenuType = UIMenuType.LogoScreen;
+			ui.transitionDuration = 0.3f;
+			Transform root = ui.transform;
+
+			BuildStartMenus(root);
+			BuildModals(root);
+			foreach (UIMenuType type in Enum.GetValues(typeof(UIMenuType)))
+				if (type != UIMenuType.NONE && !HasChild(root, type.ToString())) Menu(root, type);
+
+			statics.GetComponentInChildren<UISession>().unlockScreen = root.GetComponentInChildren<UIUnlockScreen>(true);
+		}
+
+		static Transform BuildStatics()
+		{
+			GameObject statics = Node("Statics");
+			statics.AddComponent<Statics>();
+			var config = Child<ConfigManager>(statics.transform, "ConfigManager");
+			config.appConfig = Host.appConfig;
+			config.battleConfig = Host.battleConfig;
+			Child<GameManager>(statics.transform, "GameManager");
+			Child<DataManager>(statics.transform, "DataManager");
+			Child<SheetDataManager>(statics.transform, "SheetDataManager");
+			Child<SceneManager>(statics.transform, "SceneManager");
+			Child<UILoginHandler>(statics.transform, "UILoginHandler");
+			Child<TutorialController>(statics.transform, "TutorialController");
+			Child<Battle.BattleFlowManager>(statics.transform, "BattleFlowManager");
+			Node("UISession", statics.transform).AddComponent<UISession>();
+			GameObject music = Node("MusicManager", statics.transform);
+			music.AddComponent<AudioSource>();
+			MusicManager musicManager = Add<MusicManager>(music);
+			musicManager.menuMusic = UnityEngine.Resources.Load<AudioClip>("Audio/Music/menu");
+			musicManager.battleMusic = UnityEngine.Resources.Load<AudioClip>("Audio/Music/battle");
+			musicManager.challengeMusic = UnityEngine.Resources.Load<AudioClip>("Audio/Music/challenge");
+			Child<SFXManager>(statics.transform, "SFXManager");
+			Child<UnityAnalyticsManager>(statics.transform, "UnityAnalyticsManager");
+			return statics.transform;
+		}
+
+		static void BuildStartMenus(Transform root)
+		{
+			Menu(root, UIMenuType.LogoScreen).gameObject.AddComponent<UILogoScreen>();
+
+			var splash = Add<UISplashScreen>(Menu(root, UIMenuType.SplashScreen).gameObject);
+			Child<UIPlayAsGuestButton>(splash.buttonsPanelGO.transform, "PlayAsGuestButton");
+			Add<Text>(Child<UILoginButton>(splash.buttonsPanelGO.transform, "LoginButton").textUI.gameObject);
+
+			var login = Add<UILoginScreen>(Menu(root, UIMenuType.LoginScreen).gameObject);
+			login.insertButton.name = "LoginButton";
+			Child<UIShowMenuButton>(login.transform, "BackButton").menuType = UIMenuType.SplashScreen;
+		}
+
+		static void BuildModals(Transform root)
+		{
+			Label(Menu(root, UIMenuType.Loading, true).transform, "Text", "UI_loading");
+			Add<UIStatusFeedback>(Menu(root, UIMenuType.StatusFeedback, true).gameObject);
+			Add<UIUserConfirmation>(Menu(root, UIMenuType.UserConfirmation, true).gameObject);
+		}
+	}
+}
