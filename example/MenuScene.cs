@@ -25,11 +25,28 @@ namespace RenraVio.Example
 
 			BuildStartMenus(root);
 			BuildModals(root);
+			Menu(root, UIMenuType.MainMenu);
+			BuildMainMenu(root);
+			BuildCollectionMenus(root);
+			BuildUnlockMenus(root);
+			BuildPreMatchMenus(root);
+			BuildBattleMenus(root);
+			BuildSettingsMenus(root);
+			BuildTutorial(root);
 			foreach (UIMenuType type in Enum.GetValues(typeof(UIMenuType)))
 				if (type != UIMenuType.NONE && !HasChild(root, type.ToString())) Menu(root, type);
 
 			statics.GetComponentInChildren<UISession>().unlockScreen = root.GetComponentInChildren<UIUnlockScreen>(true);
 		}
+
+		// Each part of the interface is built in its own file.
+		static partial void BuildMainMenu(Transform root);
+		static partial void BuildCollectionMenus(Transform root);
+		static partial void BuildUnlockMenus(Transform root);
+		static partial void BuildPreMatchMenus(Transform root);
+		static partial void BuildBattleMenus(Transform root);
+		static partial void BuildSettingsMenus(Transform root);
+		static partial void BuildTutorial(Transform root);
 
 		static Transform BuildStatics()
 		{

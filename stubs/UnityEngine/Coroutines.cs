@@ -33,6 +33,10 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
+
+		/// <summary>Work done outside the frames (a web request) is waited for here, so the
+		/// simulated clock does not run ahead of it.</summary>
+		internal virtual void Settle() { }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -63,7 +67,7 @@ namespace UnityEngine
 				case null: return Time.frameCount > yieldFrame;
 				case WaitForSeconds _: return Time.time >= resumeTime;
 				case Coroutine other: return other.done;
-				case AsyncOperation op: return op.isDone;
+				case AsyncOperation op: op.Settle(); return op.isDone;
 				case CustomYieldInstruction custom: return !custom.keepWaiting;
 				default: return Time.frameCount > yieldFrame;
 			}

@@ -29,6 +29,13 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
+		internal Task request;
+
+		internal override void Settle()
+		{
+			request.Wait();
+			isDone = true;
+		}
 	}
 
 	public class UnityWebRequest : IDisposable
@@ -67,11 +74,7 @@ namespace UnityEngine.Networking
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			var operation = new UnityWebRequestAsyncOperation();
-			Task.Run(() => Send()).ContinueWith(_ =>
-			{
-				isDone = true;
-				operation.isDone = true;
-			});
+			operation.request = Task.Run(() => Send()).ContinueWith(_ => isDone = true);
 			return operation;
 		}
 
@@ -121,14 +124,22 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction
 	{
 		readonly Networking.UnityWebRequest request;
+		readonly Networking.UnityWebRequestAsyncOperation operation;
 
 		public WWW(string url)
 		{
 			request = new Networking.UnityWebRequest(url, "GET") { downloadHandler = new Networking.DownloadHandlerBuffer() };
-			request.SendWebRequest();
+			operation = request.SendWebRequest();
 		}
 
-		public override bool keepWaiting { get { return !request.isDone; } }
+		public override bool keepWaiting
+		{
+			get
+			{
+				operation.Settle();
+				return false;
+			}
+		}
 		public string error { get { return request.isDone ? request.error : null; } }
 		public string text { get { return request.downloadHandler.text; } }
 	}

@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using RenraVio.Example;
+using RenraVio.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -56,18 +59,20 @@ namespace RenraVio.Tests
 		public static void StartServer(params string[] options)
 		{
 			StopServer();
-			string dll = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "GameServer", "bin",
-				new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name, "net10.0", "GameServer.dll");
+			var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+			string dll = Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "stubs", "GameServer", "bin", output.Parent.Name, "net10.0", "GameServer.dll");
+			Assert.True(File.Exists(dll), "No server stand-in at " + dll);
 			var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
 			info.ArgumentList.Add(dll);
 			info.ArgumentList.Add("--port");
 			info.ArgumentList.Add(Port.ToString());
 			foreach (string option in options) info.ArgumentList.Add(option);
 			server = Process.Start(info);
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => StopServer();
 			string line;
 			while ((line = server.StandardOutput.ReadLine()) != null && !line.Contains("listening")) { }
-			server.OutputDataReceived += (sender, e) => { };
-			server.BeginOutputReadLine();
+			Process running = server;
+			System.Threading.Tasks.Task.Run(() => running.StandardOutput.ReadToEnd());
 		}
 
 		public static void StopServer()
@@ -76,6 +81,34 @@ namespace RenraVio.Tests
 			server.Kill();
 			server.WaitForExit();
 			server = null;
+		}
+
+		public static bool IsMenu(UIMenuType type)
+		{
+			return UIManager.I != null && UIManager.I.Menus.Any(m => m.Type == type && m.gameObject.activeInHierarchy);
+		}
+
+		/// <summary>Clicks the object at the path, as the host's click command does.</summary>
+		public static void Click(string path)
+		{
+			GameObject target = Host.Find(path);
+			Assert.True(target != null, "Nothing to click at " + path);
+			EventSystem.Click(target);
+			PlayerLoop.Run(Host.Slice);
+		}
+
+		/// <summary>A fresh start that plays as a guest up to the main menu, closing any feedback.</summary>
+		public static string EnterAsGuest(string dataFolder = null)
+		{
+			dataFolder = Start(dataFolder);
+			RunUntil(() => Host.Find("SplashScreen/buttonsPanelGO/PlayAsGuestButton") != null, 60, "the splash buttons");
+			Click("SplashScreen/buttonsPanelGO/PlayAsGuestButton");
+			RunUntil(() =>
+			{
+				if (IsMenu(UIMenuType.StatusFeedback)) Click("StatusFeedback");
+				return IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen();
+			}, 60, "the main menu");
+			return dataFolder;
 		}
 
 		/// <summary>Runs frames until the condition holds; fails the test when it never does.</summary>
