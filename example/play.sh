@@ -7,8 +7,9 @@ cd "$(dirname "$0")/.."
 port=5080
 if [ "${1:-}" = "--port" ]; then port=$2; shift 2; fi
 dotnet build RenraVio.slnx -v q -nologo >/dev/null
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$port" > /tmp/renravio-server.log 2>&1 &
+log=$(mktemp)
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$port" > "$log" 2>&1 &
 server=$!
-trap 'kill $server 2>/dev/null' EXIT
-until grep -q listening /tmp/renravio-server.log 2>/dev/null; do sleep 0.2; done
+trap 'kill $server 2>/dev/null; rm -f "$log"' EXIT
+until grep -q listening "$log"; do sleep 0.2; done
 dotnet example/bin/Debug/net10.0/RenraVio.Example.dll --server "http://127.0.0.1:$port/" "$@"
