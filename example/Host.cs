@@ -79,7 +79,7 @@ namespace RenraVio.Example
 						field.text = text;
 						field.onEndEdit.Invoke(text);
 					}
-					else if (GUILayout.labels.Contains(path)) GUILayout.Type(path, text);
+					else if (GUILayout.labels.FirstOrDefault(l => l.Trim() == path) is string guiLabel) GUILayout.Type(guiLabel, text);
 					else return "No text field at " + path;
 					break;
 				case "drag":
@@ -149,6 +149,8 @@ namespace RenraVio.Example
 				if (label != null && label.enabled && !string.IsNullOrWhiteSpace(label.text))
 					text.AppendLine("  " + PathOf(go) + ": " + label.text.Replace("\n", " / "));
 			}
+			foreach (string label in GUILayout.labels)
+				text.AppendLine("  " + label);
 			text.AppendLine("clickable:");
 			foreach (var go in AllActive().Where(IsClickable))
 				text.AppendLine("  " + PathOf(go));
