@@ -60,11 +60,11 @@ namespace RenraVio.Example
 			Child<SheetDataManager>(statics.transform, "SheetDataManager");
 			Child<SceneManager>(statics.transform, "SceneManager");
 			Child<UILoginHandler>(statics.transform, "UILoginHandler");
-			Child<TutorialController>(statics.transform, "TutorialController");
+			Child<TutorialController>(statics.transform, "TutorialController").tutorialPanel.gameObject.SetActive(false);
 			Child<Battle.BattleFlowManager>(statics.transform, "BattleFlowManager");
 			Node("UISession", statics.transform).AddComponent<UISession>();
 			GameObject music = Node("MusicManager", statics.transform);
-			music.AddComponent<AudioSource>();
+			music.AddComponent<AudioSource>().loop = true;
 			MusicManager musicManager = Add<MusicManager>(music);
 			musicManager.menuMusic = UnityEngine.Resources.Load<AudioClip>("Audio/Music/menu");
 			musicManager.battleMusic = UnityEngine.Resources.Load<AudioClip>("Audio/Music/battle");

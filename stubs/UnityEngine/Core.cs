@@ -268,7 +268,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Plays nothing; it is playing from Play until its clip's length has passed.</summary>
+	/// <summary>Plays nothing; it is playing from Play until its clip's length has passed, while enabled.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -280,7 +280,7 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return playing && clip != null && (loop || Time.time - startTime < clip.length); }
+			get { return playing && isActiveAndEnabled && clip != null && (loop || Time.time - startTime < clip.length); }
 		}
 
 		public void Play()

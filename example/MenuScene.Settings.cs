@@ -1,0 +1,101 @@
+// The host's part: the Settings menu (music and sound toggles, logged-in-as, version, log in or
+// out, links), its button on the main menu, the ComingSoon popup, the online-status panel, the
+// config hiders and the reskin switchers where the game holds them, and the back-key handler.
+using System.Linq;
+using RenraVio.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using static RenraVio.Example.SceneKit;
+
+namespace RenraVio.Example
+{
+	public static partial class MenuScene
+	{
+		static partial void BuildSettingsMenus(Transform root)
+		{
+			Transform settings = Menu(root, UIMenuType.Settings).transform;
+			Child<UIToggleMusicButton>(settings, "MusicToggle").isOn = true;
+			Child<UIToggleSFXButton>(settings, "SFXToggle").isOn = true;
+			Child<UILoggedInAs>(settings, "LoggedInAs");
+			Child<Text>(settings, "Version").gameObject.AddComponent<UIVersion>();
+			Child<UILoginButton>(settings, "LoginButton");
+			Child<UIOpenUrlButton>(settings, "PrivacyButton").url = "https://www.toybrand.example/{0}/privacy";
+			Child<UIOpenUrlConfirmationButton>(settings, "WebsiteButton").url = "https://www.toybrand.example/{0}/";
+			Back(settings);
+
+			Transform main = MenuOf(root, UIMenuType.MainMenu);
+			Child<UIShowMenuButton>(main, "SettingsButton").menuType = UIMenuType.Settings;
+			Child<UIOnlineStatus>(main, "OnlineStatus");
+
+			Transform comingSoon = Menu(root, UIMenuType.ComingSoon, true).transform;
+			Label(comingSoon, "Text", "UI_comingsoon");
+			Child<UICloseModalButton>(comingSoon, "CloseButton").androidBackTriggered = true;
+
+			// Battles disabled: the arena buttons lead to ComingSoon, and the battle record, the stats
+			// and (with shards disabled) the shard counts hide.
+			Ensure<UIEnterArenaButton>(main, "PlayButton", UIMenuType.PreMatch);
+			Find<UIChallengeLevel>(main, "ChallengeLevel").gameObject.AddComponent<UIHideBattle>();
+			Find<UIScore>(main, "Score").gameObject.AddComponent<UIHideStats>();
+			Find<UICurrencyData>(main, "Shards").gameObject.AddComponent<UIHideElestar>();
+			foreach (UIUnlockWithShardsButton button in root.GetComponentsInChildren<UIUnlockWithShardsButton>(true))
+				button.gameObject.AddComponent<UIHideElestar>();
+
+			// The collection's look once CollectionGUIReskin is unlocked.
+			Ensure<UIShowMenuButton>(main, "CollectionButton", UIMenuType.Collection);
+			Transform collection = MenuOf(root, UIMenuType.Collection);
+			Add<ReskinImageSwitcher>(Child<Image>(collection, "Background").gameObject).reskinSprite = Sprite("background");
+			Add<ReskinColorSwitcher>(Child<Image>(collection, "Frame").gameObject).reskinColor = new Color(0.9f, 0.6f, 0.1f, 1f);
+			Transform ornaments = Node("Ornaments", collection).transform;
+			Node("Left", ornaments);
+			Node("Right", ornaments);
+			ornaments.gameObject.AddComponent<ReskinChildrenActivator>();
+			UIButton back = collection.GetComponentsInChildren<UIButton>(true).FirstOrDefault(b => b.name == "BackButton") ?? Back(collection);
+			back.gameObject.AddComponent<ReskinButtonSwitcher>().reskinSprite = Sprite("button_pressed");
+			foreach (UICollectionTabButton tab in collection.GetComponentsInChildren<UICollectionTabButton>(true))
+			{
+				Button button = tab.GetComponent<Button>();
+				if (button.image == null) button.image = tab.GetComponent<Image>();
+				var switcher = tab.gameObject.AddComponent<ReskinTabSwitcher>();
+				switcher.activeSprite = Sprite("tab_active");
+				switcher.inactiveSprite = Sprite("tab_inactive");
+			}
+
+			Child<UIAndroidActions>(root, "AndroidActions");
+		}
+
+		static UIShowMenuButton Back(Transform menu)
+		{
+			var back = Child<UIShowMenuButton>(menu, "BackButton");
+			back.menuType = UIMenuType.MainMenu;
+			back.androidBackTriggered = true;
+			back.sound = UISound.BackExit;
+			return back;
+		}
+
+		/// <summary>The menu of the type, built here when no other part has built it.</summary>
+		static Transform MenuOf(Transform root, UIMenuType type)
+		{
+			UIMenu menu = root.GetComponentsInChildren<UIMenu>(true).FirstOrDefault(m => m.Type == type);
+			return (menu != null ? menu : Menu(root, type)).transform;
+		}
+
+		/// <summary>A button of the main menu that another part builds, built here when missing.</summary>
+		static void Ensure<T>(Transform main, string name, UIMenuType type) where T : UIShowMenuButton
+		{
+			if (!main.GetComponentsInChildren<T>(true).Any(b => b.menuType == type))
+				Child<T>(main, name).menuType = type;
+		}
+
+		/// <summary>The menu's T that another part built, or a new one.</summary>
+		static T Find<T>(Transform menu, string name) where T : Component
+		{
+			T found = menu.GetComponentInChildren<T>(true);
+			return found != null ? found : Child<T>(menu, name);
+		}
+
+		static Sprite Sprite(string name)
+		{
+			return UnityEngine.Resources.Load<Sprite>("Textures/Reskin/" + name);
+		}
+	}
+}
