@@ -149,6 +149,9 @@ namespace RenraVio.Example
 				if (label != null && label.enabled && !string.IsNullOrWhiteSpace(label.text))
 					text.AppendLine("  " + PathOf(go) + ": " + label.text.Replace("\n", " / "));
 			}
+			text.AppendLine("fields:");
+			foreach (var go in AllActive().Where(g => g.GetComponent<InputField>() != null))
+				text.AppendLine("  " + PathOf(go) + ": " + go.GetComponent<InputField>().text);
 			text.AppendLine("clickable:");
 			foreach (var go in AllActive().Where(IsClickable))
 				text.AppendLine("  " + PathOf(go));

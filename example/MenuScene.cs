@@ -2,6 +2,7 @@
 // the managers the code reaches as singletons, and the interface root with one UIMenu per menu
 // type, each holding the screen components that read from it.
 using System;
+using System.Linq;
 using RenraVio.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,6 +36,9 @@ namespace RenraVio.Example
 			BuildTutorial(root);
 			foreach (UIMenuType type in Enum.GetValues(typeof(UIMenuType)))
 				if (type != UIMenuType.NONE && !HasChild(root, type.ToString())) Menu(root, type);
+			// Settings holds the log in / log out button; added here when its own part has none.
+			UIMenu settings = root.GetComponentsInChildren<UIMenu>(true).First(m => m.Type == UIMenuType.Settings);
+			if (settings.GetComponentInChildren<UILoginButton>(true) == null) LoginButton(settings.transform);
 
 			statics.GetComponentInChildren<UISession>().unlockScreen = root.GetComponentInChildren<UIUnlockScreen>(true);
 		}
@@ -80,17 +84,24 @@ namespace RenraVio.Example
 
 			var splash = Add<UISplashScreen>(Menu(root, UIMenuType.SplashScreen).gameObject);
 			Child<UIPlayAsGuestButton>(splash.buttonsPanelGO.transform, "PlayAsGuestButton");
-			Add<Text>(Child<UILoginButton>(splash.buttonsPanelGO.transform, "LoginButton").textUI.gameObject);
+			LoginButton(splash.buttonsPanelGO.transform);
 
 			var login = Add<UILoginScreen>(Menu(root, UIMenuType.LoginScreen).gameObject);
 			login.insertButton.name = "LoginButton";
 			Child<UIShowMenuButton>(login.transform, "BackButton").menuType = UIMenuType.SplashScreen;
 		}
 
+		static void LoginButton(Transform parent)
+		{
+			Add<Text>(Child<UILoginButton>(parent, "LoginButton").textUI.gameObject);
+		}
+
 		static void BuildModals(Transform root)
 		{
 			Label(Menu(root, UIMenuType.Loading, true).transform, "Text", "UI_loading");
-			Add<UIStatusFeedback>(Menu(root, UIMenuType.StatusFeedback, true).gameObject);
+			var feedback = Add<UIStatusFeedback>(Menu(root, UIMenuType.StatusFeedback, true).gameObject);
+			feedback.correctText.transform.SetParent(feedback.correctPanelGO.transform);
+			feedback.errorText.transform.SetParent(feedback.errorPanelGO.transform);
 			Add<UIUserConfirmation>(Menu(root, UIMenuType.UserConfirmation, true).gameObject);
 		}
 	}

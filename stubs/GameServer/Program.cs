@@ -45,7 +45,7 @@ namespace GameServer
         static readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();   // by user name
         static readonly Dictionary<string, Account> keys = new Dictionary<string, Account>();
         static readonly Dictionary<string, List<Account>> guestsByDevice = new Dictionary<string, List<Account>>();
-        static readonly Dictionary<string, string> lastUserByDevice = new Dictionary<string, string>();
+        static readonly Dictionary<string, List<string>> usersByDevice = new Dictionary<string, List<string>>();   // real users logged in on a device, latest first
         static int guestCount;
 
         static int Main(string[] args)
@@ -156,7 +156,7 @@ namespace GameServer
                     return new JsonObject();
 
                 case "lastuser":
-                    return new JsonObject { ["user"] = lastUserByDevice.GetValueOrDefault(Str(input, "i") ?? "", "") };
+                    return new JsonObject { ["user"] = UsersOf(Str(input, "i")).FirstOrDefault() ?? "" };
 
                 case "register":
                     string name = Str(input, "u"), password = Str(input, "p");
@@ -174,8 +174,9 @@ namespace GameServer
                         throw new ServerError("A02");
                     if (account.Password != Str(input, "p"))
                         throw new ServerError("A01");
-                    if (!string.IsNullOrEmpty(Str(input, "i")))
-                        lastUserByDevice[Str(input, "i")] = name;
+                    List<string> users = UsersOf(Str(input, "i"));
+                    users.Remove(name);
+                    users.Insert(0, name);
                     return new JsonObject { ["key"] = NewKey(account), ["gamestatus"] = account.State.DeepClone(), ["config"] = Config() };
 
                 case "register/light":
@@ -191,13 +192,14 @@ namespace GameServer
                         guests.Insert(0, NewAccount("Guest" + guestCount, null));
                         guests[0].Device = device;
                     }
+                    // users: the accounts logged in on this device, latest first (the client offers the first for login).
                     return new JsonObject
                     {
-                        ["key"] = NewKey(guests[0]), ["users"] = new JsonArray(guests.Select(g => (JsonNode)g.Name).ToArray()), ["config"] = Config(),
+                        ["key"] = NewKey(guests[0]), ["users"] = new JsonArray(UsersOf(device).Select(u => (JsonNode)u).ToArray()), ["config"] = Config(),
                     };
 
                 case "register/light/get":
-                    // i names one of the guests register/light listed; a device id gives that device's current guest.
+                    // i is a device id (that device's current guest) or a guest's name.
                     string id = Str(input, "i") ?? "";
                     if (!accounts.TryGetValue(id, out account) || account.Device == null)
                         account = guestsByDevice.TryGetValue(id, out guests) && guests.Count > 0 ? guests[0] : throw new ServerError("A02");
@@ -278,6 +280,14 @@ namespace GameServer
                 default:
                     throw new ServerError("R01");
             }
+        }
+
+        static List<string> UsersOf(string device)
+        {
+            device = device ?? "";
+            if (!usersByDevice.ContainsKey(device))
+                usersByDevice[device] = new List<string>();
+            return usersByDevice[device];
         }
 
         static string Str(JsonObject input, string field)

@@ -1,0 +1,37 @@
+// The host's part: the UnlockScreen modal as the game's scene holds it — the insert-code panel,
+// the reveal (UIUnlockAnimationElement, clicked to skip) and the recap panel with the UIUnlockItem
+// template that ShowUnlocksCO copies.
+using RenraVio.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using static RenraVio.Example.SceneKit;
+
+namespace RenraVio.Example
+{
+	public static partial class MenuScene
+	{
+		static partial void BuildUnlockMenus(Transform root)
+		{
+			UIMenu menu = Menu(root, UIMenuType.UnlockScreen, true);
+			var screen = menu.gameObject.AddComponent<UIUnlockScreen>();
+			screen.insertCodePanelGO = Node("insertCodePanelGO", menu.transform);
+			screen.animationElementPanelGO = Node("animationElementPanelGO", menu.transform);
+			screen.unlockRecapPanelGO = Node("unlockRecapPanelGO", menu.transform);
+
+			Transform insert = screen.insertCodePanelGO.transform;
+			screen.inputCodeText = Label(insert, "inputCodeText", "UI_code_insert");
+			screen.inputFieldUI = Child<InputField>(insert, "inputFieldUI");
+			screen.inputFieldUI.gameObject.AddComponent<UIInputFieldClick>();
+			screen.insertButton = Child<UIGenericButton>(insert, "insertButton");
+			screen.closeButton = Child<UICloseModalButton>(insert, "closeButton");
+			screen.hintButton = Child<UIHintButton>(insert, "hintButton");
+			screen.hintButton.tooltip.gameObject.AddComponent<Animator>();
+			screen.correctCodeText = Child<Text>(insert, "correctCodeText");
+			screen.wrongCodeText = Child<Text>(insert, "wrongCodeText");
+
+			screen.unlockAnimationElement = Child<UIUnlockAnimationElement>(screen.animationElementPanelGO.transform, "unlockAnimationElement");
+			screen.popupAnimation = screen.unlockAnimationElement.gameObject.AddComponent<Animation>();
+			screen.unlockItemPrefab = Child<UIUnlockItem>(screen.unlockRecapPanelGO.transform, "unlockItem");
+		}
+	}
+}
