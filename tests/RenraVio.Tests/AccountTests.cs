@@ -52,6 +52,7 @@ namespace RenraVio.Tests
 			RunUntil(() => IsMenu(UIMenuType.SplashScreen), 10, "the splash");
 			RunUntil(() => Host.Find("SplashScreen/loadingPanelGO") != null, 10, "the loading bar");
 			WaitForButtons();
+			Assert.True(GameManager.I.Loaded);
 			Assert.Null(Host.Find("SplashScreen/loadingPanelGO"));
 			Assert.Equal(1f, Object.FindObjectOfType<UISplashScreen>().slider.fillAmount);
 			Assert.Equal("Log in", Host.Find(LoginButton + "/textUI").GetComponent<Text>().text);
@@ -104,7 +105,7 @@ namespace RenraVio.Tests
 			RunUntilMainMenu();
 			Assert.True(Profile.IsLoggedAsRealUser);
 
-			UIManager.I.ShowMenu(UIMenuType.Settings);
+			UIManager.I.ShowMenu(UIMenuType.Settings);	// as the main menu's settings button does
 			RunUntil(() => IsMenu(UIMenuType.Settings) && !UIManager.I.IsAnyModalOpen(), 10, "the settings");
 			Click(Host.PathOf(UIManager.I.Menus.First(m => m.Type == UIMenuType.Settings).GetComponentInChildren<UILoginButton>().gameObject));
 			Click("UserConfirmation/buttonAccept");
@@ -182,11 +183,12 @@ namespace RenraVio.Tests
 			Assert.Equal(VisibleErrorType.InternetError, offline.VisibleErrorType);
 			Assert.False(offline.HasKeyError());
 
+			// Login by a key the server does not know, as AuthRequestCO sends it; and with no key.
 			foreach (string key in new[] { "unknown", "" })
 			{
-				var update = new ResponseWrapper<ProfileManager.GameUpdateResponseData>();
-				Run(Profile.GameUpdateCO(new ProfileManager.GameUpdateInputData { k = key, gamestatus = Profile.GameState }, update));
-				Assert.True(update.HasKeyError(), key);
+				var byKey = new ResponseWrapper<ProfileManager.LoginByKeyResponseData>();
+				Run(DataManager.I.LoadResponse("login/bykey", new ProfileManager.LoginByKeyInputData { k = key }, byKey, true));
+				Assert.True(byKey.HasKeyError(), key);
 			}
 		}
 
