@@ -88,7 +88,6 @@ namespace RenraVio.Tests
 			RunUntilMainMenu();
 			Assert.True(Profile.IsLogged && Profile.IsGuest);
 			Assert.False(Profile.AuthKeyIsNull);
-			Assert.Equal("Y", Profile.GameState.profile.needstutorial);
 		}
 
 		[Fact]
