@@ -151,6 +151,9 @@ namespace RenraVio.Example
 			}
 			foreach (string label in GUILayout.labels)
 				text.AppendLine("  " + label);
+			text.AppendLine("fields:");
+			foreach (var go in AllActive().Where(g => g.GetComponent<InputField>() != null))
+				text.AppendLine("  " + PathOf(go) + ": " + go.GetComponent<InputField>().text);
 			text.AppendLine("clickable:");
 			foreach (var go in AllActive().Where(IsClickable))
 				text.AppendLine("  " + PathOf(go));
