@@ -2,7 +2,6 @@
 // the managers the code reaches as singletons, and the interface root with one UIMenu per menu
 // type, each holding the screen components that read from it.
 using System;
-using System.Linq;
 using RenraVio.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -36,9 +35,6 @@ namespace RenraVio.Example
 			BuildTutorial(root);
 			foreach (UIMenuType type in Enum.GetValues(typeof(UIMenuType)))
 				if (type != UIMenuType.NONE && !HasChild(root, type.ToString())) Menu(root, type);
-			// Settings holds the log in / log out button; added here when its own part has none.
-			UIMenu settings = root.GetComponentsInChildren<UIMenu>(true).First(m => m.Type == UIMenuType.Settings);
-			if (settings.GetComponentInChildren<UILoginButton>(true) == null) LoginButton(settings.transform);
 
 			statics.GetComponentInChildren<UISession>().unlockScreen = root.GetComponentInChildren<UIUnlockScreen>(true);
 		}
@@ -84,16 +80,11 @@ namespace RenraVio.Example
 
 			var splash = Add<UISplashScreen>(Menu(root, UIMenuType.SplashScreen).gameObject);
 			Child<UIPlayAsGuestButton>(splash.buttonsPanelGO.transform, "PlayAsGuestButton");
-			LoginButton(splash.buttonsPanelGO.transform);
+			Add<Text>(Child<UILoginButton>(splash.buttonsPanelGO.transform, "LoginButton").textUI.gameObject);
 
 			var login = Add<UILoginScreen>(Menu(root, UIMenuType.LoginScreen).gameObject);
 			login.insertButton.name = "LoginButton";
 			Child<UIShowMenuButton>(login.transform, "BackButton").menuType = UIMenuType.SplashScreen;
-		}
-
-		static void LoginButton(Transform parent)
-		{
-			Add<Text>(Child<UILoginButton>(parent, "LoginButton").textUI.gameObject);
 		}
 
 		static void BuildModals(Transform root)

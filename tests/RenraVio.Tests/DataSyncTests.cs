@@ -38,7 +38,7 @@ namespace RenraVio.Tests
 			string folder = TestGame.Start();
 			PlayAsGuest();
 			TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.StatusFeedback), 30, "the sync message");
-			Assert.Contains("(O05)", Host.Find("StatusFeedback/errorText").GetComponent<Text>().text);
+			Assert.Contains("(O05)", Host.Find("StatusFeedback/errorPanelGO/errorText").GetComponent<Text>().text);
 			Assert.False(DataManager.I.collectionManager.HasItem("Nyra"));
 			TestGame.Click("StatusFeedback/closeButton");
 			TestGame.RunUntil(() => GameManager.I.Loaded && Host.Find(GuestButton) != null, 60, "the restart");
