@@ -84,7 +84,7 @@ namespace RenraVio.Example
 					{
 						if (type == typeof(UIButton)) type = typeof(UIGenericButton);
 						if (type.IsAbstract) continue;
-						Component ancestor = component.transform.parent != null ? component.transform.parent.gameObject.GetComponentInParent(type) : null;
+						Component ancestor = component.transform.parent != null && !typeof(Transform).IsAssignableFrom(type) ? component.transform.parent.gameObject.GetComponentInParent(type) : null;
 						if (ancestor != null)
 							field.SetValue(component, ancestor);
 						else if (type == typeof(Transform) || type == typeof(RectTransform))

@@ -158,21 +158,35 @@ namespace UnityEngine
 				if (child.gameObject.activeSelfValue) AwakeTree(child.gameObject);
 		}
 
+		/// <summary>The whole tree turns active first, then its components get Awake and OnEnable,
+		/// so a parent's Awake already finds its active children, as in the engine.</summary>
 		static void ActivateTree(GameObject go)
+		{
+			var turnedOn = new List<(GameObject go, int activation, List<Component> components)>();
+			MarkActive(go, turnedOn);
+			foreach (var (g, activation, components) in turnedOn)
+				foreach (var c in components)
+				{
+					if (!g.activeState || g.destroyed || g.activations != activation) break;
+					if (c is MonoBehaviour mb && !mb.destroyed)
+					{
+						if (!mb.awoken) { if (!PlayerLoop.buildingScene) mb.RunAwakeAndEnable(); }
+						else if (mb.enabled) mb.RunEnable();
+					}
+				}
+		}
+
+		/// <summary>Counts activations, so an object switched off and on again meanwhile (and
+		/// enabled then) is not enabled twice; components added meanwhile got theirs on adding.</summary>
+		int activations;
+
+		static void MarkActive(GameObject go, List<(GameObject, int, List<Component>)> turnedOn)
 		{
 			if (go.destroyed || !go.activeSelfValue || go.activeState) return;
 			go.activeState = true;
-			foreach (var c in go.components.ToList())
-			{
-				if (!go.activeState || go.destroyed) return;
-				if (c is MonoBehaviour mb && !mb.destroyed)
-				{
-					if (!mb.awoken) { if (!PlayerLoop.buildingScene) mb.RunAwakeAndEnable(); }
-					else if (mb.enabled) mb.RunEnable();
-				}
-			}
+			turnedOn.Add((go, ++go.activations, go.components.ToList()));
 			foreach (var child in go.transform.children.ToList())
-				ActivateTree(child.gameObject);
+				MarkActive(child.gameObject, turnedOn);
 		}
 
 		static void DeactivateTree(GameObject go)
