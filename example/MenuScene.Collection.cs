@@ -92,11 +92,7 @@ namespace RenraVio.Example
 
 			Move(unlocked, item.infoTabGO, item.combatTabGO);
 			item.infoTabGO.AddComponent<ScrollRect>();
-			foreach (string badge in new[] { "gold", "silver" })
-			{
-				var data = Child<UIArrayItemData>(item.infoTabGO.transform, "Badge_" + badge);
-				data.value = badge;
-			}
+			Child<UIArrayItemData>(item.infoTabGO.transform, "Badge").value = "gold";
 
 			Child<Image>(item.infoTabGO.transform, "ExpBar").gameObject.AddComponent<UIUnitExpBar>();
 			var hint = Child<UIHintButton>(item.infoTabGO.transform, "ExpHintButton");
