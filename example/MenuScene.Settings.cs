@@ -24,7 +24,6 @@ namespace RenraVio.Example
 			Back(settings);
 
 			Transform main = MenuOf(root, UIMenuType.MainMenu);
-			Child<UIShowMenuButton>(main, "SettingsButton").menuType = UIMenuType.Settings;
 			Child<UIOnlineStatus>(main, "OnlineStatus");
 
 			Transform comingSoon = Menu(root, UIMenuType.ComingSoon, true).transform;
