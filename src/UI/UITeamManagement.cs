@@ -351,9 +351,12 @@ namespace RenraVio.UI
 
         void SwitchTeamMembers(UIUnitButton teamUnitButton1, UIUnitButton teamUnitButton2)
         {
-            // Two swap calls are made, one for each direction.
-            Singleton<DataManager>.I.teamManager.SwitchTeamMember(teamUnitButton1.Key, teamUnitButton2.Key);
-            Singleton<DataManager>.I.teamManager.SwitchTeamMember(teamUnitButton2.Key, teamUnitButton1.Key);
+            // The slots are read before either changes: replacing by unit would find the first
+            // copy of the moved unit, undoing the swap when the earlier slot was tapped second.
+            TeamData team = Singleton<DataManager>.I.teamManager.PlayerTeam;
+            int slot1 = team.GetSlotIndex(teamUnitButton1.UnitData);
+            team.ForceUnit(team.GetSlotIndex(teamUnitButton2.UnitData), teamUnitButton1.UnitData);
+            team.ForceUnit(slot1, teamUnitButton2.UnitData);
 
             // The first unit is stored before its button is overwritten, so the second button gets
             // the old unit.

@@ -158,29 +158,47 @@ namespace UnityEngine
 				if (child.gameObject.activeSelfValue) AwakeTree(child.gameObject);
 		}
 
+		/// <summary>Objects made active whose components have not had OnEnable yet.</summary>
+		static readonly HashSet<GameObject> pendingEnable = new HashSet<GameObject>();
+
+		/// <summary>The whole subtree is active before any OnEnable runs, as in the engine, so a
+		/// parent's OnEnable finds its active children.</summary>
 		static void ActivateTree(GameObject go)
+		{
+			var changed = new List<GameObject>();
+			MarkActive(go, changed);
+			foreach (var g in changed)
+			{
+				if (!pendingEnable.Remove(g)) continue;
+				foreach (var c in g.components.ToList())
+				{
+					if (!g.activeState || g.destroyed) break;
+					if (c is MonoBehaviour mb && !mb.destroyed)
+					{
+						if (!mb.awoken) { if (!PlayerLoop.buildingScene) mb.RunAwakeAndEnable(); }
+						else if (mb.enabled) mb.RunEnable();
+					}
+				}
+			}
+		}
+
+		static void MarkActive(GameObject go, List<GameObject> changed)
 		{
 			if (go.destroyed || !go.activeSelfValue || go.activeState) return;
 			go.activeState = true;
-			foreach (var c in go.components.ToList())
-			{
-				if (!go.activeState || go.destroyed) return;
-				if (c is MonoBehaviour mb && !mb.destroyed)
-				{
-					if (!mb.awoken) { if (!PlayerLoop.buildingScene) mb.RunAwakeAndEnable(); }
-					else if (mb.enabled) mb.RunEnable();
-				}
-			}
+			pendingEnable.Add(go);
+			changed.Add(go);
 			foreach (var child in go.transform.children.ToList())
-				ActivateTree(child.gameObject);
+				MarkActive(child.gameObject, changed);
 		}
 
 		static void DeactivateTree(GameObject go)
 		{
 			if (!go.activeState) return;
 			go.activeState = false;
+			bool enabled = !pendingEnable.Remove(go);
 			foreach (var c in go.components.ToList())
-				if (c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed) mb.RunDisable();
+				if (enabled && c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed) mb.RunDisable();
 			PlayerLoop.StopCoroutinesOf(go);
 			foreach (var child in go.transform.children.ToList())
 				DeactivateTree(child.gameObject);
@@ -221,13 +239,16 @@ namespace UnityEngine
 			return components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		}
 
+		/// <summary>Searches the object itself and its children that are active themselves; an
+		/// inactive parent of the object hides nothing, as in the engine (the game refreshes hidden
+		/// cards this way).</summary>
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
-			if (!includeInactive && !activeInHierarchy) return default(T);
 			T own = GetComponent<T>();
 			if (own != null) return own;
 			foreach (var child in transform.children)
 			{
+				if (!includeInactive && !child.gameObject.activeSelfValue) continue;
 				T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
 				if (found != null) return found;
 			}
@@ -243,10 +264,9 @@ namespace UnityEngine
 
 		void CollectInChildren<T>(List<T> list, bool includeInactive)
 		{
-			if (!includeInactive && !activeInHierarchy) return;
 			list.AddRange(GetComponents<T>());
 			foreach (var child in transform.children)
-				child.gameObject.CollectInChildren(list, includeInactive);
+				if (includeInactive || child.gameObject.activeSelfValue) child.gameObject.CollectInChildren(list, includeInactive);
 		}
 
 		public T GetComponentInParent<T>()
