@@ -158,47 +158,29 @@ namespace UnityEngine
 				if (child.gameObject.activeSelfValue) AwakeTree(child.gameObject);
 		}
 
-		/// <summary>Objects made active whose components have not had OnEnable yet.</summary>
-		static readonly HashSet<GameObject> pendingEnable = new HashSet<GameObject>();
-
-		/// <summary>The whole subtree is active before any OnEnable runs, as in the engine, so a
-		/// parent's OnEnable finds its active children.</summary>
 		static void ActivateTree(GameObject go)
-		{
-			var changed = new List<GameObject>();
-			MarkActive(go, changed);
-			foreach (var g in changed)
-			{
-				if (!pendingEnable.Remove(g)) continue;
-				foreach (var c in g.components.ToList())
-				{
-					if (!g.activeState || g.destroyed) break;
-					if (c is MonoBehaviour mb && !mb.destroyed)
-					{
-						if (!mb.awoken) { if (!PlayerLoop.buildingScene) mb.RunAwakeAndEnable(); }
-						else if (mb.enabled) mb.RunEnable();
-					}
-				}
-			}
-		}
-
-		static void MarkActive(GameObject go, List<GameObject> changed)
 		{
 			if (go.destroyed || !go.activeSelfValue || go.activeState) return;
 			go.activeState = true;
-			pendingEnable.Add(go);
-			changed.Add(go);
+			foreach (var c in go.components.ToList())
+			{
+				if (!go.activeState || go.destroyed) return;
+				if (c is MonoBehaviour mb && !mb.destroyed)
+				{
+					if (!mb.awoken) { if (!PlayerLoop.buildingScene) mb.RunAwakeAndEnable(); }
+					else if (mb.enabled) mb.RunEnable();
+				}
+			}
 			foreach (var child in go.transform.children.ToList())
-				MarkActive(child.gameObject, changed);
+				ActivateTree(child.gameObject);
 		}
 
 		static void DeactivateTree(GameObject go)
 		{
 			if (!go.activeState) return;
 			go.activeState = false;
-			bool enabled = !pendingEnable.Remove(go);
 			foreach (var c in go.components.ToList())
-				if (enabled && c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed) mb.RunDisable();
+				if (c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed) mb.RunDisable();
 			PlayerLoop.StopCoroutinesOf(go);
 			foreach (var child in go.transform.children.ToList())
 				DeactivateTree(child.gameObject);
