@@ -54,7 +54,7 @@ namespace RenraVio.Tests
 		public void ManageTeamReplacesSwapsShowsInfoAndCloses()
 		{
 			EnterPastTutorial();
-			ConfigManager.I.appConfig.allUnlocked = true;
+			ConfigManager.I.appConfig.allUnlocked = true;   // a new guest owns only its three team units
 			OpenPreMatch("ArenaButton");
 
 			ClickSlot(1);
