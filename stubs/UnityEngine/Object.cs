@@ -235,13 +235,16 @@ namespace UnityEngine
 			return components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		}
 
+		/// <summary>Searches the object itself and its children that are active themselves; an
+		/// inactive parent of the object hides nothing, as in the engine (the game refreshes hidden
+		/// cards this way).</summary>
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
-			if (!includeInactive && !activeInHierarchy) return default(T);
 			T own = GetComponent<T>();
 			if (own != null) return own;
 			foreach (var child in transform.children)
 			{
+				if (!includeInactive && !child.gameObject.activeSelfValue) continue;
 				T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
 				if (found != null) return found;
 			}
@@ -257,10 +260,9 @@ namespace UnityEngine
 
 		void CollectInChildren<T>(List<T> list, bool includeInactive)
 		{
-			if (!includeInactive && !activeInHierarchy) return;
 			list.AddRange(GetComponents<T>());
 			foreach (var child in transform.children)
-				child.gameObject.CollectInChildren(list, includeInactive);
+				if (includeInactive || child.gameObject.activeSelfValue) child.gameObject.CollectInChildren(list, includeInactive);
 		}
 
 		public T GetComponentInParent<T>()
