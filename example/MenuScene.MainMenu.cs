@@ -11,7 +11,7 @@ namespace RenraVio.Example
 	{
 		static partial void BuildMainMenu(Transform root)
 		{
-			Transform menu = root.GetComponentsInChildren<UIMenu>(true).First(m => m.Type == UIMenuType.MainMenu).transform;
+			Transform menu = MenuOf(root, UIMenuType.MainMenu);
 
 			Child<UIScore>(menu, "Score").textUI.gameObject.AddComponent<Animation>();
 			Child<UICurrencyData>(menu, "Shards");

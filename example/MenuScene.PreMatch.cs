@@ -15,9 +15,9 @@ namespace RenraVio.Example
 	{
 		static partial void BuildPreMatchMenus(Transform root)
 		{
-			UIMenu mainMenu = root.GetComponentsInChildren<UIMenu>(true).First(m => m.Type == UIMenuType.MainMenu);
-			ArenaButton(mainMenu.transform, "ArenaButton", MatchType.Random, "UI_action_combat");
-			ArenaButton(mainMenu.transform, "TrainingButton", MatchType.Training, "UI_action_training");
+			Transform mainMenu = MenuOf(root, UIMenuType.MainMenu);
+			ArenaButton(mainMenu, "ArenaButton", MatchType.Random, "UI_action_combat");
+			ArenaButton(mainMenu, "TrainingButton", MatchType.Training, "UI_action_training");
 
 			// The unit and card prefabs, kept hidden; UIPrefabSlot and UIUnitList copy them.
 			Transform templates = Node("Templates", root, false).transform;

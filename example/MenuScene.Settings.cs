@@ -32,15 +32,13 @@ namespace RenraVio.Example
 
 			// Battles disabled: the arena buttons lead to ComingSoon, and the battle record, the stats
 			// and (with shards disabled) the shard counts hide.
-			Ensure<UIEnterArenaButton>(main, "PlayButton", UIMenuType.PreMatch);
-			Find<UIChallengeLevel>(main, "ChallengeLevel").gameObject.AddComponent<UIHideBattle>();
-			Find<UIScore>(main, "Score").gameObject.AddComponent<UIHideStats>();
-			Find<UICurrencyData>(main, "Shards").gameObject.AddComponent<UIHideElestar>();
+			main.GetComponentInChildren<UIChallengeLevel>(true).gameObject.AddComponent<UIHideBattle>();
+			main.GetComponentInChildren<UIScore>(true).gameObject.AddComponent<UIHideStats>();
+			main.GetComponentInChildren<UICurrencyData>(true).gameObject.AddComponent<UIHideElestar>();
 			foreach (UIUnlockWithShardsButton button in root.GetComponentsInChildren<UIUnlockWithShardsButton>(true))
 				button.gameObject.AddComponent<UIHideElestar>();
 
 			// The collection's look once CollectionGUIReskin is unlocked.
-			Ensure<UIShowMenuButton>(main, "CollectionButton", UIMenuType.Collection);
 			Transform collection = MenuOf(root, UIMenuType.Collection);
 			Add<ReskinImageSwitcher>(Child<Image>(collection, "Background").gameObject).reskinSprite = Sprite("background");
 			Add<ReskinColorSwitcher>(Child<Image>(collection, "Frame").gameObject).reskinColor = new Color(0.9f, 0.6f, 0.1f, 1f);
@@ -48,7 +46,7 @@ namespace RenraVio.Example
 			Node("Left", ornaments);
 			Node("Right", ornaments);
 			ornaments.gameObject.AddComponent<ReskinChildrenActivator>();
-			UIButton back = collection.GetComponentsInChildren<UIButton>(true).FirstOrDefault(b => b.name == "BackButton") ?? Back(collection);
+			UIButton back = collection.GetComponentsInChildren<UIButton>(true).First(b => b.name == "BackButton");
 			back.gameObject.AddComponent<ReskinButtonSwitcher>().reskinSprite = Sprite("button_pressed");
 			foreach (UICollectionTabButton tab in collection.GetComponentsInChildren<UICollectionTabButton>(true))
 			{
@@ -71,26 +69,6 @@ namespace RenraVio.Example
 			return back;
 		}
 
-		/// <summary>The menu of the type, built here when no other part has built it.</summary>
-		static Transform MenuOf(Transform root, UIMenuType type)
-		{
-			UIMenu menu = root.GetComponentsInChildren<UIMenu>(true).FirstOrDefault(m => m.Type == type);
-			return (menu != null ? menu : Menu(root, type)).transform;
-		}
-
-		/// <summary>A button of the main menu that another part builds, built here when missing.</summary>
-		static void Ensure<T>(Transform main, string name, UIMenuType type) where T : UIShowMenuButton
-		{
-			if (!main.GetComponentsInChildren<T>(true).Any(b => b.menuType == type))
-				Child<T>(main, name).menuType = type;
-		}
-
-		/// <summary>The menu's T that another part built, or a new one.</summary>
-		static T Find<T>(Transform menu, string name) where T : Component
-		{
-			T found = menu.GetComponentInChildren<T>(true);
-			return found != null ? found : Child<T>(menu, name);
-		}
 
 		static Sprite Sprite(string name)
 		{

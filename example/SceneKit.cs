@@ -119,6 +119,12 @@ namespace RenraVio.Example
 			return menu;
 		}
 
+		/// <summary>The menu of the type that another part built.</summary>
+		public static Transform MenuOf(Transform root, UIMenuType type)
+		{
+			return root.GetComponentsInChildren<UIMenu>(true).First(m => m.Type == type).transform;
+		}
+
 		/// <summary>A text label holding a fixed localised text.</summary>
 		public static Text Label(Transform parent, string name, string localizedKey)
 		{
