@@ -60,7 +60,7 @@ namespace RenraVio.Example
 			Child<SheetDataManager>(statics.transform, "SheetDataManager");
 			Child<SceneManager>(statics.transform, "SceneManager");
 			Child<UILoginHandler>(statics.transform, "UILoginHandler");
-			Child<TutorialController>(statics.transform, "TutorialController").tutorialPanel.gameObject.SetActive(false);
+			BuildTutorialPanel(Node("TutorialController", statics.transform).AddComponent<TutorialController>());
 			Child<Battle.BattleFlowManager>(statics.transform, "BattleFlowManager");
 			Node("UISession", statics.transform).AddComponent<UISession>();
 			GameObject music = Node("MusicManager", statics.transform);
