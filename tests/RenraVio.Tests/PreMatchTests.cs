@@ -16,15 +16,6 @@ namespace RenraVio.Tests
 		{
 			TestGame.StartServer();
 			TestGame.EnterAsGuest();
-			bool done = false;
-			UIManager.I.StartCoroutine(Finish());
-			TestGame.RunUntil(() => done, 30, "the tutorial's end");
-
-			System.Collections.IEnumerator Finish()
-			{
-				yield return DataManager.I.profileManager.FinishTutorialCO();
-				done = true;
-			}
 		}
 
 		static void OpenPreMatch(string button)

@@ -97,8 +97,9 @@ namespace RenraVio.Tests
 			PlayerLoop.Run(Host.Slice);
 		}
 
-		/// <summary>A fresh start that plays as a guest up to the main menu, closing any feedback.</summary>
-		public static string EnterAsGuest(string dataFolder = null)
+		/// <summary>A fresh start that plays as a guest up to the main menu, closing any feedback;
+		/// the new guest's tutorial is then finished by the game's own call, unless inTutorial.</summary>
+		public static string EnterAsGuest(string dataFolder = null, bool inTutorial = false)
 		{
 			dataFolder = Start(dataFolder);
 			RunUntil(() => Host.Find("SplashScreen/buttonsPanelGO/PlayAsGuestButton") != null, 60, "the splash buttons");
@@ -108,7 +109,21 @@ namespace RenraVio.Tests
 				if (IsMenu(UIMenuType.StatusFeedback)) Click("StatusFeedback");
 				return IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen();
 			}, 60, "the main menu");
+			if (!inTutorial) FinishTutorial();
 			return dataFolder;
+		}
+
+		static void FinishTutorial()
+		{
+			bool done = false;
+			UIManager.I.StartCoroutine(Finish());
+			RunUntil(() => done, 30, "the tutorial's end");
+
+			System.Collections.IEnumerator Finish()
+			{
+				yield return DataManager.I.profileManager.FinishTutorialCO();
+				done = true;
+			}
 		}
 
 		/// <summary>Runs frames until the condition holds; fails the test when it never does.</summary>
