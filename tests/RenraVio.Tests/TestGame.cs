@@ -98,7 +98,7 @@ namespace RenraVio.Tests
 		}
 
 		/// <summary>A fresh start that plays as a guest up to the main menu, closing any feedback;
-		/// the new guest's tutorial is then finished by the game's own call, unless inTutorial.</summary>
+		/// the new guest's tutorial is then finished through the game's own call, unless inTutorial.</summary>
 		public static string EnterAsGuest(string dataFolder = null, bool inTutorial = false)
 		{
 			dataFolder = Start(dataFolder);
@@ -113,8 +113,11 @@ namespace RenraVio.Tests
 			return dataFolder;
 		}
 
+		/// <summary>Once the first step shows (so that it has started what it starts), ends the
+		/// tutorial as its last step does.</summary>
 		static void FinishTutorial()
 		{
+			RunUntil(() => TutorialController.I.tutorialPanel.textAreaRect.gameObject.activeInHierarchy, 10, "the tutorial's first step");
 			bool done = false;
 			UIManager.I.StartCoroutine(Finish());
 			RunUntil(() => done, 30, "the tutorial's end");
