@@ -75,7 +75,7 @@ namespace RenraVio.Example
 			{
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsDefined(typeof(HideInInspector)) || field.IsNotSerialized) continue;
+					if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsDefined(typeof(HideInInspector)) || field.IsDefined(typeof(NonSerializedAttribute))) continue;
 					if (field.GetValue(component) is UnityEngine.Object current && current != null) continue;
 					Type type = field.FieldType;
 					if (type == typeof(GameObject))
