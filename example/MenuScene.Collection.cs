@@ -74,6 +74,7 @@ namespace RenraVio.Example
 
 			Move(item.lockedPanelGO.transform, item.lockedUnitPanel, item.lockedNonUnitPanel);
 			Move(item.lockedUnitPanel.transform, item.shardsCostForUnlockText);
+			Child<UIUnlockWithShardsButton>(item.lockedUnitPanel.transform, "UnlockWithShardsButton");
 
 			Transform unlocked = item.unlockedPanelGO.transform;
 			var tabs = Child<UICollectionItemTabGroup>(unlocked, "Tabs");
