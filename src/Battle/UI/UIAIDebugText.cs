@@ -4,8 +4,8 @@ using UnityEngine.UI;
 namespace RenraVio.Battle.UI
 {
 	/// <summary>
-	/// Shows what the AI is thinking for one unit: its team's AITeam status text, every frame. Units
-	/// of a team without AI show nothing.
+	/// Shows what the AI is thinking for one unit: its team's AITeam status text, every frame, while
+	/// the battle config's aiVerbose is on. Units of a team without AI show nothing.
 	/// </summary>
 	public class UIAIDebugText : MonoBehaviour
 	{
@@ -31,7 +31,7 @@ namespace RenraVio.Battle.UI
 				textUI = GetComponent<Text>();
 			}
 
-			if (battleUnit == null || battleUnit.BattleTeam.AITeam == null)
+			if (battleUnit == null || battleUnit.BattleTeam.AITeam == null || !ConfigManager.BattleConfig.aiVerbose)
 			{
 				textUI.text = string.Empty;
 				return;
