@@ -63,7 +63,6 @@ namespace RenraVio.Example
 			unitView.unitImageGo.AddComponent<SpriteRenderer>();
 
 			var battleArena = Add<BattleArena>(Node("BattleArena", arena.transform));
-			battleArena.skyMR.gameObject.AddComponent<MeshRenderer>();
 			foreach (Element element in new[] { Element.Neutral, Element.Fire, Element.Ice, Element.Wind, Element.Rock })
 			{
 				battleArena.arenaDatas.Add(new BattleArenaData
@@ -80,8 +79,8 @@ namespace RenraVio.Example
 			return view;
 		}
 
-		/// <summary>The battle interface. Its buttons sit in a menu of their own, outside the
-		/// interface root's menus, as every button of the game does.</summary>
+		/// <summary>The battle interface. A button reads the menu it sits in, so the interface is a
+		/// menu of its own, apart from the interface root's menus.</summary>
 		static UIBattlePanel BuildInterface(BattleManagerView view)
 		{
 			var hud = Child<UIMenu>(null, "BattleUI");
@@ -145,8 +144,9 @@ namespace RenraVio.Example
 			return panel;
 		}
 
-		/// <summary>The head panel template: the unit's status, its health bar, the AI's thoughts
-		/// and the damage text template whose copies show each hit.</summary>
+		/// <summary>The head panel template: the unit's status text (health, attack and power, as
+		/// the panel writes it each frame), its health bar, the AI's thoughts and the damage text
+		/// template whose copies show each hit.</summary>
 		static UIUnitHeadPanel BuildHeadPanel(Transform parent)
 		{
 			GameObject head = Node("HeadPanel", parent);

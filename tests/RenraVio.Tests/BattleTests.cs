@@ -63,6 +63,7 @@ namespace RenraVio.Tests
 		{
 			TestGame.StartServer();
 			BattleGame.EnterAsPlayer();
+			// A player who has unlocked the hyper beast.
 			GameState state = DataManager.I.GetGameState();
 			state.unlocks = state.unlocks.Append("c_HB").ToArray();
 			DataManager.I.RefreshProfile();

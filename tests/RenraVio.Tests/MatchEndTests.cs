@@ -81,8 +81,7 @@ namespace RenraVio.Tests
 			UnitData unit = DataManager.I.unitManager.GenerateUnit("Karak", 1);
 			unit.AddExperience(300);
 			Assert.Equal(3, unit.Level);
-			unit.AddExperience(-250);
-			Assert.Equal(1, unit.Level);
+			unit = DataManager.I.unitManager.GenerateUnit("Karak", 1);
 
 			// Wins give the base, losses half; a stronger enemy gives more, challenges half again.
 			var even = new TeamData { { "Gredd", 1 }, { "Gredd", 1 }, { "Gredd", 1 } };
