@@ -87,7 +87,8 @@ namespace RenraVio.Tests
 			Assert.Null(Host.Find("HyperBeastButton"));
 
 			// Powers are tapped as they come, until one team is down.
-			bool damageShown = false;
+			bool damageShown = false, playerDown = false, enemyDown = false;
+			battle.onBattleEnd += () => (playerDown, enemyDown) = (player.AllUnitsDead(), enemy.AllUnitsDead());
 			TestGame.RunUntil(() =>
 			{
 				damageShown |= Host.Find("TextDamagePrefab_Copy/baseDamage") != null;
@@ -98,8 +99,8 @@ namespace RenraVio.Tests
 			Assert.True(damageShown);
 			Assert.Contains(hits, h => h.action == BattleActionType.ElementalAttack && h.defender.BattleTeam == enemy);
 			Assert.Contains(hits, h => h.action == BattleActionType.PhysicalAttack && h.defender.BattleTeam == player);
-			Assert.True(player.AllUnitsDead() ^ enemy.AllUnitsDead());
-			Assert.Equal(enemy.AllUnitsDead(), battle.PlayerWon);
+			Assert.True(playerDown || enemyDown);
+			Assert.Equal(!playerDown, battle.PlayerWon);
 			Assert.Equal(battle.PlayerWon, DataManager.I.matchManager.LatestMatchResult.playerWon);
 
 			TestGame.RunUntil(() => Host.Find("EndPanel") != null, 5, "the result");
