@@ -38,6 +38,7 @@ namespace RenraVio.Example
 			UIBattlePanel panel = BuildInterface(view);
 			view.uiBattlePanel = panel;
 			Fill(view);
+			MenuScene.BuildBattleTutorial(panel);
 		}
 
 		/// <summary>The arena: six slots (the player's 0-2 on the left, the enemy's 3-5 on the

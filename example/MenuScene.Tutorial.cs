@@ -3,6 +3,7 @@
 // scene), and the steps: a welcome on the main menu that leads into the arena, then the team
 // screen's steps on PreMatch and ManageTeam, ending with the fight button.
 using System.Linq;
+using RenraVio.Battle.UI;
 using RenraVio.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,6 +51,28 @@ namespace RenraVio.Example
 			var arena = Step(welcome, "Welcome", "tutorial_welcome", TutorialTrigger.Custom).gameObject.AddComponent<ReactToButtonAndStartGroupTutorialLogic>();
 			arena.button = mainMenu.GetComponentsInChildren<UIEnterArenaButton>(true).First(b => b.name == "ArenaButton");
 			arena.groupToStart = preMatchGroup;
+		}
+
+		/// <summary>The battle's steps, on the battle interface, registered when the "Battle"
+		/// scene starts during the tutorial. Each battle step holds the fight while it shows.</summary>
+		public static void BuildBattleTutorial(UIBattlePanel panel)
+		{
+			TutorialGroup battle = Group(panel.transform.parent, "Tutorial", true);
+			var start = Step(battle, "BattleStart", "tutorial_battle_start", TutorialTrigger.Timed);
+			start.gameObject.AddComponent<BattleStartTutorialLogic>();
+			start.duration = 3;
+			Step(battle, "NormalPower", "tutorial_normal_power", TutorialTrigger.Custom).gameObject.AddComponent<NormalPowerTutorialLogic>();
+			Step(battle, "StrongPower", "tutorial_strong_power", TutorialTrigger.Custom).gameObject.AddComponent<StrongPowerTutorialLogic>();
+			Step(battle, "Rotation", "tutorial_rotation", TutorialTrigger.Custom).gameObject.AddComponent<RotationTutorialLogic>();
+			Step(battle, "RotationSwipe", "tutorial_rotation_swipe", TutorialTrigger.Custom).gameObject.AddComponent<RotationSwipeTutorialLogic>();
+			Step(battle, "Focus1", "tutorial_focus1", TutorialTrigger.ClickAnywhere).gameObject.AddComponent<Focus1TutorialLogic>();
+			Step(battle, "Focus2", "tutorial_focus2", TutorialTrigger.Custom).gameObject.AddComponent<Focus2TutorialLogic>();
+			Step(battle, "Hyperbeast", "tutorial_hyperbeast", TutorialTrigger.Custom).gameObject.AddComponent<HyperbeastTutorialLogic>();
+			Step(battle, "End1", "tutorial_end1", TutorialTrigger.ClickAnywhere).gameObject.AddComponent<End1BattleTutorialLogic>();
+			// Timed, to be over before the battle flow finishes the tutorial and leaves the scene.
+			var end2 = Step(battle, "End2", "tutorial_end2", TutorialTrigger.Timed);
+			end2.gameObject.AddComponent<End2BattleTutorialLogic>();
+			end2.startDelay = 0;
 		}
 
 		/// <summary>The panel the controller shows the steps on: four dimming rectangles around
