@@ -1,7 +1,8 @@
 // The host's part: the tutorial as the "Menu" scene holds it — the panel that dims the screen and
 // shows each step's text (kept with the TutorialController in Statics, so it outlives the battle
-// scene), and the steps: a welcome on the main menu that leads into the arena, then the team
-// screen's steps on PreMatch and ManageTeam, ending with the fight button.
+// scene), and the steps: a welcome on the main menu that leads into the arena, the team screen's
+// steps on PreMatch and ManageTeam, ending with the fight button, and (built into the "Battle"
+// scene) the steps of the tutorial battle.
 using System.Linq;
 using RenraVio.Battle.UI;
 using RenraVio.UI;
@@ -61,6 +62,8 @@ namespace RenraVio.Example
 			var start = Step(battle, "BattleStart", "tutorial_battle_start", TutorialTrigger.Timed);
 			start.gameObject.AddComponent<BattleStartTutorialLogic>();
 			start.duration = 3;
+			// The power and focus steps act on team slot 0 and the first portrait: Karak, whom their
+			// texts name.
 			Step(battle, "NormalPower", "tutorial_normal_power", TutorialTrigger.Custom).gameObject.AddComponent<NormalPowerTutorialLogic>();
 			Step(battle, "StrongPower", "tutorial_strong_power", TutorialTrigger.Custom).gameObject.AddComponent<StrongPowerTutorialLogic>();
 			Step(battle, "Rotation", "tutorial_rotation", TutorialTrigger.Custom).gameObject.AddComponent<RotationTutorialLogic>();
@@ -81,13 +84,13 @@ namespace RenraVio.Example
 		{
 			var panel = Node("TutorialPanel", controller.transform, false).AddComponent<UITutorialPanel>();
 			((RectTransform)panel.transform).sizeDelta = new Vector2(1334, 750);
-			panel.bgTop = Area(panel.transform, "DimTop", true);
-			panel.bgBot = Area(panel.transform, "DimBottom", true);
-			panel.bgLeft = Area(panel.transform, "DimLeft", true);
-			panel.bgRight = Area(panel.transform, "DimRight", true);
-			panel.textAreaRect = Area(panel.transform, "TextBox", true);
+			panel.bgTop = Area(panel.transform, "DimTop");
+			panel.bgBot = Area(panel.transform, "DimBottom");
+			panel.bgLeft = Area(panel.transform, "DimLeft");
+			panel.bgRight = Area(panel.transform, "DimRight");
+			panel.textAreaRect = Area(panel.transform, "TextBox");
 			Child<Text>(panel.textAreaRect, "Text");
-			panel.tipAreaRect = Area(panel.transform, "Tip", true);
+			panel.tipAreaRect = Area(panel.transform, "Tip");
 			controller.tutorialPanel = panel;
 		}
 
@@ -105,15 +108,15 @@ namespace RenraVio.Example
 			var step = Node(name, group.transform).AddComponent<TutorialInstance>();
 			step.localizationKey = key;
 			step.exitTrigger = exit;
-			step.shownArea = Area(step.transform, "ShownArea", true);
-			step.textArea = Area(step.transform, "TextArea", true);
-			step.tipArea = Area(step.transform, "TipArea", true);
+			step.shownArea = Area(step.transform, "ShownArea");
+			step.textArea = Area(step.transform, "TextArea");
+			step.tipArea = Area(step.transform, "TipArea");
 			return step;
 		}
 
-		static RectTransform Area(Transform parent, string name, bool active)
+		static RectTransform Area(Transform parent, string name)
 		{
-			GameObject area = Node(name, parent, active);
+			GameObject area = Node(name, parent);
 			area.AddComponent<Image>();
 			return (RectTransform)area.transform;
 		}
