@@ -1,7 +1,8 @@
 // The host's part: builds the "Battle" scene as the game's scene holds it — the cameras, the
 // battle managers, the arena with its six slots and the unit view template, and the battle
 // interface (head panels, avatars, focus bar, rotate, hyper beast and pause buttons, the swipe
-// area, the intro, focus and hyper beast overlays and the win or lose panel).
+// area, the debug buttons, the intro, focus and hyper beast overlays and the win or lose panel),
+// and, as the Menu scene, the Statics and the interface root, so that the game starts here too.
 using RenraVio.Battle;
 using RenraVio.Battle.UI;
 using RenraVio.UI;
@@ -16,13 +17,17 @@ namespace RenraVio.Example
 	{
 		public static void Build()
 		{
+			MenuScene.BuildStaticsAndInterface();
 			Node("EventSystem").AddComponent<EventSystem>();
 			Camera camera3D = Node("Main Camera").AddComponent<Camera>();
 			camera3D.transform.position = new Vector3(0, 2, -10);
 			Camera cameraOrtho = Node("Ortho Camera").AddComponent<Camera>();
 			cameraOrtho.transform.position = new Vector3(0, 0, -10);
 
-			Node("BattleManager").AddComponent<BattleManager>();
+			// The test battle's teams, run when the game starts in this scene.
+			var battleManager = Node("BattleManager").AddComponent<BattleManager>();
+			battleManager.playerTeamTest = TestTeam("Karak", "Koga", "Zefyr");
+			battleManager.enemyTeamTest = TestTeam("Gredd", "Voidus", "Kratus");
 
 			// The attack spots are measured on screen from an example slot to three hand-placed
 			// pivots: melee one unit in front of it, ranged three, back one behind.
@@ -38,6 +43,15 @@ namespace RenraVio.Example
 			UIBattlePanel panel = BuildInterface(view);
 			view.uiBattlePanel = panel;
 			Fill(view);
+		}
+
+		/// <summary>Level 1 units, named by their battle sprites.</summary>
+		static TeamDefinition TestTeam(params string[] keys)
+		{
+			var team = new TeamDefinition { unitDefinitions = new UnitDefinition[keys.Length] };
+			for (int i = 0; i < keys.Length; i++)
+				team.unitDefinitions[i] = new UnitDefinition { battleSprite = DataLoader.LoadUnitBattleSprite(keys[i]), level = 1 };
+			return team;
 		}
 
 		/// <summary>The arena: six slots (the player's 0-2 on the left, the enemy's 3-5 on the
@@ -114,6 +128,13 @@ namespace RenraVio.Example
 			panel.swipeArea = Node("SwipeArea", panelGo.transform);
 			panel.swipeArea.AddComponent<SwipeDetector>();
 			panel.swipeArea.AddComponent<SwipeRotation>();
+
+			// The debug buttons: copies of a template button, one per action.
+			GameObject debugButton = Node("Button", Node("DebugActions", hud.transform).transform);
+			debugButton.AddComponent<Image>();
+			debugButton.AddComponent<Button>();
+			Child<Text>(debugButton.transform, "Text");
+			debugButton.transform.parent.gameObject.AddComponent<BattleActionsManager>().buttonPrefabGo = debugButton;
 
 			view.introBattlePanel = Node("IntroPanel", hud.transform);
 			view.startBattlePanel = Node("StartPanel", hud.transform);

@@ -17,7 +17,18 @@ namespace RenraVio.Example
 			Transform statics = BuildStatics();
 			Node("EventSystem").AddComponent<EventSystem>();
 			Node("Main Camera").AddComponent<Camera>();
+			BuildInterface(statics);
+		}
 
+		/// <summary>The Statics and the interface root, which the Battle scene holds too, so that
+		/// it starts on its own; when the kept ones exist, its copies destroy themselves.</summary>
+		public static void BuildStaticsAndInterface()
+		{
+			BuildInterface(BuildStatics());
+		}
+
+		static void BuildInterface(Transform statics)
+		{
 			UIManager ui = Add<UIManager>(Node("UI"));
 			ui.startMenuType = UIMenuType.LogoScreen;
 			ui.transitionDuration = 0.3f;
