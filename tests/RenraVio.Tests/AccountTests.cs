@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using RenraVio.Example;
 using RenraVio.UI;
@@ -28,19 +27,6 @@ namespace RenraVio.Tests
 			RunUntil(() => IsMenu(UIMenuType.StatusFeedback), 30, "feedback " + expected);
 			Assert.Contains(expected, UISession.I.feedbackText);
 			Click("StatusFeedback");
-		}
-
-		static void RunUntilMainMenu()
-		{
-			RunUntil(() => IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen(), 30, "the main menu");
-		}
-
-		/// <summary>A name and password sent from the login screen.</summary>
-		static void LogIn(string user, string password)
-		{
-			Host.Execute("type LoginScreen/userInputFieldUI " + user);
-			Host.Execute("type LoginScreen/passwordInputFieldUI " + password);
-			Click("LoginScreen/LoginButton");
 		}
 
 		[Fact]
@@ -176,7 +162,7 @@ namespace RenraVio.Tests
 			WaitForButtons();
 			var offline = new ResponseWrapper<ProfileManager.CheckResponseData>();
 			Host.appConfig.forceOffline = true;
-			Run(Profile.CheckCO(new ProfileManager.CheckInputData(), offline));
+			RunRoutine(Profile.CheckCO(new ProfileManager.CheckInputData(), offline), 10, "the request");
 			Host.appConfig.forceOffline = false;
 			Assert.Equal("O01", offline.ErrorCode);
 			Assert.Equal(VisibleErrorType.InternetError, offline.VisibleErrorType);
@@ -186,22 +172,9 @@ namespace RenraVio.Tests
 			foreach (string key in new[] { "unknown", "" })
 			{
 				var byKey = new ResponseWrapper<ProfileManager.LoginByKeyResponseData>();
-				Run(DataManager.I.LoadResponse("login/bykey", new ProfileManager.LoginByKeyInputData { k = key }, byKey, true));
+				RunRoutine(DataManager.I.LoadResponse("login/bykey", new ProfileManager.LoginByKeyInputData { k = key }, byKey, true), 10, "the request");
 				Assert.True(byKey.HasKeyError(), key);
 			}
-		}
-
-		static void Run(IEnumerator routine)
-		{
-			bool done = false;
-			DataManager.I.StartCoroutine(Then(routine, () => done = true));
-			RunUntil(() => done, 10, "the request");
-		}
-
-		static IEnumerator Then(IEnumerator routine, System.Action end)
-		{
-			yield return routine;
-			end();
 		}
 	}
 }

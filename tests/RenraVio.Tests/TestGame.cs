@@ -118,15 +118,34 @@ namespace RenraVio.Tests
 		static void FinishTutorial()
 		{
 			RunUntil(() => TutorialController.I.tutorialPanel.textAreaRect.gameObject.activeInHierarchy, 10, "the tutorial's first step");
-			bool done = false;
-			UIManager.I.StartCoroutine(Finish());
-			RunUntil(() => done, 30, "the tutorial's end");
+			RunRoutine(DataManager.I.profileManager.FinishTutorialCO(), 30, "the tutorial's end");
+		}
 
-			System.Collections.IEnumerator Finish()
+		/// <summary>Runs one of the game's coroutines, as the game starts them, to its end.</summary>
+		public static void RunRoutine(System.Collections.IEnumerator routine, float seconds, string what)
+		{
+			bool done = false;
+			DataManager.I.StartCoroutine(Then());
+			RunUntil(() => done, seconds, what);
+
+			System.Collections.IEnumerator Then()
 			{
-				yield return DataManager.I.profileManager.FinishTutorialCO();
+				yield return routine;
 				done = true;
 			}
+		}
+
+		public static void RunUntilMainMenu()
+		{
+			RunUntil(() => IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen(), 30, "the main menu");
+		}
+
+		/// <summary>A name and password sent from the login screen.</summary>
+		public static void LogIn(string user, string password)
+		{
+			Host.Execute("type LoginScreen/userInputFieldUI " + user);
+			Host.Execute("type LoginScreen/passwordInputFieldUI " + password);
+			Click("LoginScreen/LoginButton");
 		}
 
 		/// <summary>Runs frames until the condition holds; fails the test when it never does.</summary>

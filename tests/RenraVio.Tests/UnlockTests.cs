@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -23,17 +22,10 @@ namespace RenraVio.Tests
 			return Host.Find(path)?.GetComponentInChildren<Text>().text;
 		}
 
-		static void RunUntilMainMenu()
-		{
-			RunUntil(() => IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen(), 30, "the main menu");
-		}
-
 		/// <summary>From the login screen: registers the name, closes the welcome, main menu.</summary>
 		static void LogIn(string user)
 		{
-			Host.Execute("type LoginScreen/userInputFieldUI " + user);
-			Host.Execute("type LoginScreen/passwordInputFieldUI secret1");
-			Click("LoginScreen/LoginButton");
+			TestGame.LogIn(user, "secret1");
 			RunUntil(() => IsMenu(UIMenuType.StatusFeedback), 30, "the welcome");
 			Click("StatusFeedback");
 			RunUntilMainMenu();
@@ -119,9 +111,7 @@ namespace RenraVio.Tests
 
 			// A code in the wrong format that got past the local check reads as not valid too.
 			var response = new ResponseWrapper<UnlockResponseData>();
-			bool done = false;
-			DataManager.I.StartCoroutine(Then(DataManager.I.LoadResponse("codes/unlock", new UnlockInputData { k = DataManager.I.profileManager.AuthKey, code = "123ABC" }, response, true), () => done = true));
-			RunUntil(() => done, 10, "the request");
+			RunRoutine(DataManager.I.LoadResponse("codes/unlock", new UnlockInputData { k = DataManager.I.profileManager.AuthKey, code = "123ABC" }, response, true), 10, "the request");
 			Assert.Equal("C03", response.ErrorCode);
 			Assert.Equal(VisibleErrorType.InvalidCode, response.VisibleErrorType);
 
@@ -131,12 +121,6 @@ namespace RenraVio.Tests
 			Assert.Equal("The server had a problem. Please try again later.", SendCode("VOI7B3N5P2R8T6WC"));
 			RunUntil(() => IsMenu(UIMenuType.SplashScreen), 5, "the splash");
 			Assert.True(DataManager.I.profileManager.AuthKeyIsNull);
-		}
-
-		static IEnumerator Then(IEnumerator routine, System.Action end)
-		{
-			yield return routine;
-			end();
 		}
 
 		[Fact]
