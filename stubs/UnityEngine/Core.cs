@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float time { get { return scaledTime; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta * timeScale; } }
-		public static float unscaledDeltaTime { get { return frameDelta; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 

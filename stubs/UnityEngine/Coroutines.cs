@@ -32,7 +32,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		/// <summary>Work done outside the frames (a web request) is waited for here, so the
 		/// simulated clock does not run ahead of it.</summary>

@@ -8,8 +8,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData
 	{
 		public Vector2 position;
-		public Vector2 pressPosition;
-		public GameObject pointerPress;
 	}
 
 	public interface IEventSystemHandler { }
@@ -42,7 +40,7 @@ namespace UnityEngine.EventSystems
 		static void Press(GameObject target, Vector2 from, Vector2 to, bool click)
 		{
 			if (target == null || !target.activeInHierarchy) return;
-			var data = new PointerEventData { position = from, pressPosition = from, pointerPress = target };
+			var data = new PointerEventData { position = from };
 			Execute<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
 			Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			data.position = to;

@@ -38,7 +38,7 @@ namespace UnityEngine.Networking
 		}
 	}
 
-	public class UnityWebRequest : IDisposable
+	public class UnityWebRequest
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
@@ -46,13 +46,9 @@ namespace UnityEngine.Networking
 
 		public UnityWebRequest(string url, string method)
 		{
-			this.url = url;
-			this.method = method;
 			message = new HttpRequestMessage(new HttpMethod(method), url);
 		}
 
-		public string url { get; private set; }
-		public string method { get; private set; }
 		/// <summary>Seconds; zero waits without limit.</summary>
 		public int timeout { get; set; }
 		public UploadHandler uploadHandler { get; set; }
@@ -109,11 +105,6 @@ namespace UnityEngine.Networking
 				isNetworkError = true;
 				error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			}
-		}
-
-		public void Dispose()
-		{
-			message.Dispose();
 		}
 	}
 }

@@ -376,7 +376,6 @@ namespace UnityEngine
 		[SerializeField] Vector3 m_LocalScale = Vector3.one;
 
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
 		public Vector3 localEulerAngles
@@ -420,10 +419,6 @@ namespace UnityEngine
 		{
 			get { return parentTransform == null ? this : parentTransform.root; }
 		}
-
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -140,11 +140,6 @@ namespace UnityEngine
 			return obj == null ? "" : JsonConvert.SerializeObject(obj, settings);
 		}
 
-		public static string ToJson(object obj, bool prettyPrint)
-		{
-			return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
-		}
-
 		public static T FromJson<T>(string json)
 		{
 			if (string.IsNullOrEmpty(json)) return default(T);

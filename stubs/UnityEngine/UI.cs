@@ -48,7 +48,6 @@ namespace UnityEngine.UI
 	[Serializable]
 	public struct SpriteState
 	{
-		public Sprite highlightedSprite;
 		public Sprite pressedSprite;
 		public Sprite disabledSprite;
 	}
