@@ -40,9 +40,7 @@ namespace RenraVio.Example
 			Child<Text>(tabs.tabButtonPrefab.transform, "Text");
 			NewContentBadge(tabs.tabButtonPrefab.transform);
 
-			var back = Child<UIShowMenuButton>(menu, "BackButton");
-			back.menuType = UIMenuType.MainMenu;
-			back.androidBackTriggered = true;
+			BackButton(menu, UIMenuType.MainMenu);
 		}
 
 		static void NewContentBadge(Transform parent)
@@ -113,9 +111,7 @@ namespace RenraVio.Example
 				Fill(button);
 			}
 
-			var back = Child<UIShowMenuButton>(menu, "BackButton");
-			back.menuType = UIMenuType.Collection;
-			back.androidBackTriggered = true;
+			BackButton(menu, UIMenuType.Collection);
 		}
 
 		static void BuildSkillPanel(Transform parent)

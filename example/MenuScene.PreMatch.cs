@@ -37,9 +37,7 @@ namespace RenraVio.Example
 			startTutorial.startTutorialGroup.autoStart = false;
 			GameObject buttons = Node("Buttons", preMatchTr);
 			Child<UIShowMenuButton>(buttons.transform, "FightButton").menuType = UIMenuType.BattleScreen;
-			var back = Child<UIShowMenuButton>(preMatchTr, "BackButton");
-			back.menuType = UIMenuType.MainMenu;
-			back.androidBackTriggered = true;
+			var back = BackButton(preMatchTr, UIMenuType.MainMenu);
 
 			var preMatch = preMatchMenu.gameObject.AddComponent<UIPreMatch>();
 			preMatch.playerTeamUI = playerTeam;

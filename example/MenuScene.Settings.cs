@@ -62,9 +62,7 @@ namespace RenraVio.Example
 
 		static UIShowMenuButton Back(Transform menu)
 		{
-			var back = Child<UIShowMenuButton>(menu, "BackButton");
-			back.menuType = UIMenuType.MainMenu;
-			back.androidBackTriggered = true;
+			var back = BackButton(menu, UIMenuType.MainMenu);
 			back.sound = UISound.BackExit;
 			return back;
 		}

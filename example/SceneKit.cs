@@ -119,6 +119,15 @@ namespace RenraVio.Example
 			return menu;
 		}
 
+		/// <summary>A button, fired by the back key too, that goes back to the given menu.</summary>
+		public static UIShowMenuButton BackButton(Transform menu, UIMenuType to)
+		{
+			var back = Child<UIShowMenuButton>(menu, "BackButton");
+			back.menuType = to;
+			back.androidBackTriggered = true;
+			return back;
+		}
+
 		/// <summary>The menu of the type that another part built.</summary>
 		public static Transform MenuOf(Transform root, UIMenuType type)
 		{
