@@ -13,10 +13,6 @@ namespace RenraVio
 		public T content;
 		public DataManager.ErrorData errorData;
 
-		public ResponseWrapper()
-		{
-		}
-
 		/// <summary>
 		/// Status 200 with no error data. A 200 whose body could not be read still fails, because
 		/// that sets an offline error.

@@ -44,10 +44,6 @@ namespace RenraVio
 		public static string Decrypt(string cipherText, string passPhrase)
 		{
 			byte[] allBytes = Convert.FromBase64String(cipherText);
-			if (allBytes.Length <= SaltSize + IVSize)
-			{
-				throw new CryptographicException("Cipher text too short.");
-			}
 
 			byte[] salt = new byte[SaltSize];
 			byte[] iv = new byte[IVSize];

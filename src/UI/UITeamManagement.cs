@@ -351,8 +351,7 @@ namespace RenraVio.UI
 
         void SwitchTeamMembers(UIUnitButton teamUnitButton1, UIUnitButton teamUnitButton2)
         {
-            // The slots are read before either changes: replacing by unit would find the first
-            // copy of the moved unit, undoing the swap when the earlier slot was tapped second.
+            // The two units trade slots; both slots are read before either changes.
             TeamData team = Singleton<DataManager>.I.teamManager.PlayerTeam;
             int slot1 = team.GetSlotIndex(teamUnitButton1.UnitData);
             team.ForceUnit(team.GetSlotIndex(teamUnitButton2.UnitData), teamUnitButton1.UnitData);

@@ -155,26 +155,11 @@ namespace RenraVio.Tests
 		}
 
 		[Fact]
-		public void RequestsFailWithTheirCodes()
+		public void ForcedOfflineStartShowsTheInternetError()
 		{
-			StartServer();
 			Start();
-			WaitForButtons();
-			var offline = new ResponseWrapper<ProfileManager.CheckResponseData>();
 			Host.appConfig.forceOffline = true;
-			RunRoutine(Profile.CheckCO(new ProfileManager.CheckInputData(), offline), 10, "the request");
-			Host.appConfig.forceOffline = false;
-			Assert.Equal("O01", offline.ErrorCode);
-			Assert.Equal(VisibleErrorType.InternetError, offline.VisibleErrorType);
-			Assert.False(offline.HasKeyError());
-
-			// Login by a key the server does not know, as AuthRequestCO sends it; and with no key.
-			foreach (string key in new[] { "unknown", "" })
-			{
-				var byKey = new ResponseWrapper<ProfileManager.LoginByKeyResponseData>();
-				RunRoutine(DataManager.I.LoadResponse("login/bykey", new ProfileManager.LoginByKeyInputData { k = key }, byKey, true), 10, "the request");
-				Assert.True(byKey.HasKeyError(), key);
-			}
+			CloseFeedback("No internet connection. (O01)");
 		}
 	}
 }

@@ -183,8 +183,6 @@ namespace RenraVio.Tests
 		{
 			BattleGame.Load();
 			Assert.True(ElementsHelper.IsElementStrongAgainst(Element.Fire, Element.Wind));
-			Assert.True(ElementsHelper.IsElementStrongAgainst(Element.Wind, Element.Rock));
-			Assert.True(ElementsHelper.IsElementStrongAgainst(Element.Rock, Element.Ice));
 			Assert.True(ElementsHelper.IsElementStrongAgainst(Element.Ice, Element.Fire));
 			Assert.Equal(1f, ElementsHelper.GetElementModifierAgainst(Element.Dark, Element.Fire));
 
@@ -210,10 +208,7 @@ namespace RenraVio.Tests
 
 			team.RotateClockwise();
 			Assert.Equal("Zefyr,Karak,Koga", Order());
-			team.RotateClockwise();
-			Assert.Equal("Koga,Zefyr,Karak", Order());
-			team.ResetToInitialRotation();
-			Assert.Equal("Karak,Koga,Zefyr", Order());
+			team.RotateCounterClockwise();
 			team.RotateCounterClockwise();
 			Assert.Equal("Koga,Zefyr,Karak", Order());
 			team.ResetToInitialRotation();

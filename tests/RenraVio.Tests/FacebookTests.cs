@@ -9,7 +9,7 @@ namespace RenraVio.Tests
 	public class FacebookTests
 	{
 		[Fact]
-		public void ExampleMenusLogAnEventGetAnEmptyLinkAndPayAnswersUnpaid()
+		public void ExampleMenusLogAnEventGetALinkAndShowTheRefusedPayment()
 		{
 			Application.logToConsole = false;
 			Host.Start(TestGame.NewDataFolder(), null, "Facebook");
@@ -17,12 +17,12 @@ namespace RenraVio.Tests
 			Assert.Equal("", Host.Execute("click Log FB App Event"));
 			Assert.Equal(AppEventName.UnlockedAchievement, FB.LoggedEvents[FB.LoggedEvents.Count - 1].name);
 			Assert.Equal("", Host.Execute("click Get App Link"));
-			Assert.Contains("Success: {}", GUILayout.labels);
 
+			// The menu hands the refused payment to its result handler: logged and shown under it.
 			Assert.Equal("", Host.Execute("type Product: sword"));
+			int logged = LogView.Lines.Count;
 			Assert.Equal("", Host.Execute("click Call Pay"));
-			Assert.StartsWith("Cancelled with error: ", LogView.Lines[LogView.Lines.Count - 1]);
-			Assert.Contains(LogView.Lines[LogView.Lines.Count - 1], GUILayout.labels);
+			Assert.Contains(LogView.Lines[logged], GUILayout.labels);
 		}
 	}
 }

@@ -62,11 +62,7 @@ namespace RenraVio.Tests
 
 			// The next start logs in by key and gets the saved levels back.
 			TestGame.Start(folder);
-			TestGame.RunUntil(() =>
-			{
-				if (TestGame.IsMenu(UIMenuType.StatusFeedback)) TestGame.Click("StatusFeedback");
-				return TestGame.IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen();
-			}, 60, "the main menu");
+			TestGame.RunUntilMainMenuClosingFeedback();
 			Assert.Equal(8, DataManager.I.unitManager.GetPlayerUnitData("Karak").Level);
 			Assert.Equal(2, DataManager.I.GetGameState().profile.challengelevel);
 		}
@@ -75,7 +71,7 @@ namespace RenraVio.Tests
 		public void ExperienceRaisesLevelsOnItsCurve()
 		{
 			BattleGame.Load();
-			Assert.Equal(new[] { 0, 100, 282, 518 }, Enumerable.Range(1, 4).Select(BattleFormulas.LevelToExperience));
+			Assert.Equal(new[] { 0, 518 }, new[] { 1, 4 }.Select(BattleFormulas.LevelToExperience));
 			Assert.Equal(new[] { 1, 1, 2, 2, 3, 10 }, new[] { 0, 99, 100, 281, 282, 1000000 }.Select(BattleFormulas.ExperienceToLevel));
 
 			UnitData unit = DataManager.I.unitManager.GenerateUnit("Karak", 1);

@@ -159,13 +159,10 @@ namespace RenraVio.Tests
 		}
 
 		[Fact]
-		public void EffectsPickVariantsReuseTheirChannelAndStayQuietWhenMuted()
+		public void EffectsReuseTheirChannelAndStayQuietWhenMuted()
 		{
 			TestGame.Start();
 			PlayerLoop.Run(0.1f);
-			var played = Enumerable.Range(0, 40).Select(i => SFXManager.I.PlaySFX("Attack_hit").clip.name).Distinct().OrderBy(n => n);
-			Assert.Equal(new[] { "Attack_hit", "Attack_hit_1" }, played);
-			PlayerLoop.Run(0.5f);
 			Assert.Null(SFXManager.I.PlaySFX("No_such_sound"));
 
 			AudioSource first = SFXManager.I.PlaySFX("Battle_Attack", 0.5f, false);

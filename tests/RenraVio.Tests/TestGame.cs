@@ -104,11 +104,7 @@ namespace RenraVio.Tests
 			dataFolder = Start(dataFolder);
 			RunUntil(() => Host.Find("SplashScreen/buttonsPanelGO/PlayAsGuestButton") != null, 60, "the splash buttons");
 			Click("SplashScreen/buttonsPanelGO/PlayAsGuestButton");
-			RunUntil(() =>
-			{
-				if (IsMenu(UIMenuType.StatusFeedback)) Click("StatusFeedback");
-				return IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen();
-			}, 60, "the main menu");
+			RunUntilMainMenuClosingFeedback();
 			if (!inTutorial) FinishTutorial();
 			return dataFolder;
 		}
@@ -138,6 +134,15 @@ namespace RenraVio.Tests
 		public static void RunUntilMainMenu()
 		{
 			RunUntil(() => IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen(), 30, "the main menu");
+		}
+
+		public static void RunUntilMainMenuClosingFeedback()
+		{
+			RunUntil(() =>
+			{
+				if (IsMenu(UIMenuType.StatusFeedback)) Click("StatusFeedback");
+				return IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen();
+			}, 60, "the main menu");
 		}
 
 		/// <summary>A name and password sent from the login screen.</summary>

@@ -76,11 +76,7 @@ namespace RenraVio.Tests
 
 			// The server recorded the end: the next start logs in straight to the main menu.
 			TestGame.Start(folder);
-			TestGame.RunUntil(() =>
-			{
-				if (TestGame.IsMenu(UIMenuType.StatusFeedback)) TestGame.Click("StatusFeedback");
-				return TestGame.IsMenu(UIMenuType.MainMenu) && !UIManager.I.IsAnyModalOpen();
-			}, 60, "the main menu");
+			TestGame.RunUntilMainMenuClosingFeedback();
 			PlayerLoop.Run(3);
 			Assert.Null(Prompt());
 			Assert.False(DataManager.I.profileManager.IsTutorial);

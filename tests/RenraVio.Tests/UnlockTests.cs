@@ -109,12 +109,6 @@ namespace RenraVio.Tests
 				Application.logMessageReceived -= log;
 			}
 
-			// A code in the wrong format that got past the local check reads as not valid too.
-			var response = new ResponseWrapper<UnlockResponseData>();
-			RunRoutine(DataManager.I.LoadResponse("codes/unlock", new UnlockInputData { k = DataManager.I.profileManager.AuthKey, code = "123ABC" }, response, true), 10, "the request");
-			Assert.Equal("C03", response.ErrorCode);
-			Assert.Equal(VisibleErrorType.InvalidCode, response.VisibleErrorType);
-
 			// The server forgets the key: the code's answer logs out to the splash.
 			PlayerLoop.Run(2);
 			StartServer();

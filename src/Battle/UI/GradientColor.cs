@@ -2,12 +2,12 @@ using UnityEngine;
 
 namespace RenraVio.Battle.UI
 {
-	/// <summary>
-	/// Sits on a Text and shades it from the text's own colour at the top to secondColor at the
-	/// bottom. The damage text sets secondColor by how hard the hit was.
-	/// </summary>
-	public class GradientColor : MonoBehaviour
-	{
-		public Color secondColor = Color.white;
-	}
+  /// <summary>
+  /// Sits on the damage text and holds secondColor, which the damage text sets by how hard the
+  /// hit was.
+  /// </summary>
+  public class GradientColor : MonoBehaviour
+  {
+    public Color secondColor = Color.white;
+  }
 }
