@@ -135,13 +135,14 @@ namespace RenraVio.Example
 			return parent == null ? name : PathOf(parent.gameObject) + "/" + name;
 		}
 
-		/// <summary>The open menu and modals, the texts shown and the paths that can be clicked.</summary>
+		/// <summary>The open menu and modals, the sounds playing, the texts shown and the paths that can be clicked.</summary>
 		public static string Look()
 		{
 			var text = new StringBuilder();
 			var menus = AllActive().Select(go => go.GetComponent<UIMenu>()).Where(m => m != null).ToList();
 			text.AppendLine("menu: " + string.Join(", ", menus.Where(m => !m.IsModal).Select(m => m.Type)));
 			text.AppendLine("modals: " + string.Join(", ", menus.Where(m => m.IsModal).Select(m => m.Type)));
+			text.AppendLine("playing: " + string.Join(", ", AllActive().SelectMany(go => go.GetComponents<AudioSource>()).Where(s => s.isPlaying).Select(s => s.clip.name)));
 			text.AppendLine("texts:");
 			foreach (var go in AllActive())
 			{

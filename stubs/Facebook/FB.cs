@@ -11,7 +11,7 @@ namespace Facebook.Unity
     {
         private static readonly List<LoggedAppEvent> loggedEvents = new List<LoggedAppEvent>();
 
-        public static string AppId { get; set; } = string.Empty;
+        public static string AppId { get; } = string.Empty;
 
         /// <summary>
         /// The app events logged so far, oldest first.
@@ -23,7 +23,7 @@ namespace Facebook.Unity
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
         {
-            loggedEvents.Add(new LoggedAppEvent(logEvent, valueToSum, parameters));
+            loggedEvents.Add(new LoggedAppEvent(logEvent));
             string text = "App event " + logEvent;
             if (valueToSum.HasValue)
             {
@@ -68,14 +68,10 @@ namespace Facebook.Unity
     public class LoggedAppEvent
     {
         public readonly string name;
-        public readonly float? valueToSum;
-        public readonly Dictionary<string, object> parameters;
 
-        public LoggedAppEvent(string name, float? valueToSum, Dictionary<string, object> parameters)
+        public LoggedAppEvent(string name)
         {
             this.name = name;
-            this.valueToSum = valueToSum;
-            this.parameters = parameters;
         }
     }
 

@@ -267,7 +267,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Plays nothing; it is playing from Play until its clip's length has passed, while enabled.</summary>
+	/// <summary>Plays nothing but logs its clip's name on Play; it is playing from Play until its clip's length has passed, while enabled.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -286,6 +286,7 @@ namespace UnityEngine
 		{
 			playing = true;
 			startTime = Time.time;
+			Debug.Log("Sound plays: " + clip?.name);
 		}
 
 		public void Stop()
@@ -298,45 +299,25 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>Keeps which clip plays; nothing moves.</summary>
+	/// <summary>Nothing moves.</summary>
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
 
-		public string playing { get; private set; }
-
-		public bool Play()
-		{
-			playing = clip != null ? clip.name : "default";
-			return true;
-		}
-
-		public bool Play(string animation)
-		{
-			playing = animation;
-			return true;
-		}
-
+		public bool Play() { return true; }
+		public bool Play(string animation) { return true; }
 		public void Rewind() { }
-
-		public void Stop()
-		{
-			playing = null;
-		}
+		public void Stop() { }
 	}
 
-	/// <summary>Keeps its state and parameters; nothing moves.</summary>
+	/// <summary>Nothing moves.</summary>
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-		public string state { get; private set; }
-
-		public void Play(string stateName) { state = stateName; }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public void SetTrigger(string name) { parameters[name] = true; }
+		public void Play(string stateName) { }
+		public void SetBool(string name, bool value) { }
+		public void SetFloat(string name, float value) { }
+		public void SetInteger(string name, int value) { }
+		public void SetTrigger(string name) { }
 	}
 
 	/// <summary>Maps screen pixels to world units at 100 pixels a unit, centred on the camera.</summary>
@@ -506,12 +487,7 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
-	public class CreateAssetMenuAttribute : Attribute
-	{
-		public string fileName;
-		public string menuName;
-		public int order;
-	}
+	public class CreateAssetMenuAttribute : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ExecuteInEditMode : Attribute { }

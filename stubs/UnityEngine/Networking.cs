@@ -132,6 +132,5 @@ namespace UnityEngine
 			}
 		}
 		public string error { get { return request.isDone ? request.error : null; } }
-		public string text { get { return request.downloadHandler.text; } }
 	}
 }

@@ -71,7 +71,7 @@ namespace UnityEngine.UI
 
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
@@ -91,8 +91,8 @@ namespace UnityEngine.UI
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
+		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
 
 		public string text
 		{
@@ -124,7 +124,7 @@ namespace UnityEngine.UI
 		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
 		public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		public float value
 		{
