@@ -90,7 +90,7 @@ namespace RenraVio.Example
 			Menu(root, UIMenuType.LogoScreen).gameObject.AddComponent<UILogoScreen>();
 
 			var splash = Add<UISplashScreen>(Menu(root, UIMenuType.SplashScreen).gameObject);
-			Child<UIPlayAsGuestButton>(splash.buttonsPanelGO.transform, "PlayAsGuestButton");
+			Label(Child<UIPlayAsGuestButton>(splash.buttonsPanelGO.transform, "PlayAsGuestButton").transform, "Text", "UI_action_playasguest");
 			Add<Text>(Child<UILoginButton>(splash.buttonsPanelGO.transform, "LoginButton").textUI.gameObject);
 
 			var login = Add<UILoginScreen>(Menu(root, UIMenuType.LoginScreen).gameObject);
