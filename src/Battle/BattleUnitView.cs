@@ -481,7 +481,7 @@ public class BattleUnitView : MonoBehaviour
 	void HandleDeath(BattleUnit bu)
 	{
 		SFXManager.I.PlaySFX("Battle_Gormita_Defeated", 1f, true);
-        unitVisuals.GetComponentInChildren<SpriteRenderer>(true).color = Color.black;
+        unitVisuals.GetComponentInChildren<SpriteRenderer>().color = Color.black;
 	}
 
 	public void RotateToSlot(BattleArenaSlot slot)

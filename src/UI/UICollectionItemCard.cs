@@ -35,7 +35,7 @@ namespace RenraVio.UI
 		{
 			// The card is spawned again on every refresh, so onAction and the data have to be set
 			// again each time.
-			uiCard = GetComponentInChildren<UIPrefabSlot>(true).SpawnAndGet<UICard>();
+			uiCard = GetComponentInChildren<UIPrefabSlot>().SpawnAndGet<UICard>();
 			uiCard.onAction = OnTrigger;
 			CollectionItem itemData = Singleton<DataManager>.I.collectionManager.GetItem(itemKey);
 			uiCard.SetData(itemData);

@@ -32,7 +32,7 @@ namespace GameServer
             { "collection", "Collection" }, { "viewdata", "ViewData" },
         };
 
-        // ProfileManager.RegenerateInitialGameState, as JsonUtility writes it (its NBattles = 0 counts as one battle).
+        // ProfileManager.RegenerateInitialGameState, as JsonUtility writes it.
         const string InitialState = "{\"lastupdate\":\"\",\"profile\":{\"rndEnemyTeam\":[\"\",\"\",\"\"],\"team\":[\"KA\",\"KO\",\"ZE\"]," +
             "\"shards\":0,\"score\":0,\"challengedelay\":0,\"rndEnemyTeamDelta\":0,\"totalbattles\":0,\"totalwins\":0,\"winstreak\":0," +
             "\"challengelevel\":1,\"needstutorial\":\"Y\"},\"units\":[{\"key\":\"KA\",\"state\":[\"0\",\"1\",\"0\"]}," +
