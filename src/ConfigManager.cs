@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using box.GameData;
 using box.SheetData;
@@ -17,8 +18,7 @@ namespace RenraVio
 
 		/// <summary>
 		/// Each key must exist in the config sheet and parse, or the exception ends initialisation
-		/// partway through. Floats parse with the current culture, so a value like "1.5" can fail
-		/// where the decimal separator is a comma.
+		/// partway through.
 		/// </summary>
 		public void OverrideConfigWithLiveData() {
 			
@@ -29,14 +29,14 @@ namespace RenraVio
 
 			// CURVE
 			battleConfig.expToReachLevelTwo = int.Parse(GetConfigParameter("expToReachLevelTwo"));
-			battleConfig.expToLevelSlope = float.Parse(GetConfigParameter("expToLevelSlope"));
+			battleConfig.expToLevelSlope = float.Parse(GetConfigParameter("expToLevelSlope"), CultureInfo.InvariantCulture);
 
 			// EXP
 			battleConfig.baseExpGainedPerBattle = int.Parse(GetConfigParameter("baseExpGainedPerBattle"));
-			battleConfig.sigmaExpBonus = float.Parse(GetConfigParameter("sigmaExpBonus"));
+			battleConfig.sigmaExpBonus = float.Parse(GetConfigParameter("sigmaExpBonus"), CultureInfo.InvariantCulture);
 			battleConfig.maxExpBonus = int.Parse(GetConfigParameter("maxExpBonus"));
-			battleConfig.difficultyExpMultiplier = float.Parse(GetConfigParameter("difficultyExpMultiplier"));
-			battleConfig.challengeExpMultiplier = float.Parse(GetConfigParameter("challengeExpMultiplier"));
+			battleConfig.difficultyExpMultiplier = float.Parse(GetConfigParameter("difficultyExpMultiplier"), CultureInfo.InvariantCulture);
+			battleConfig.challengeExpMultiplier = float.Parse(GetConfigParameter("challengeExpMultiplier"), CultureInfo.InvariantCulture);
 		}
 
 		public string GetConfigParameter(string key) {

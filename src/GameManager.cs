@@ -70,11 +70,10 @@ namespace RenraVio
         #region INIT GAME START
         public IEnumerator InitGameCO()
         {
-			BattleFormulas.InitialiseData();
-
 			// Order matters. PreloadDataCO reads the collection items loaded here, and Loaded
 			// turns true only after both steps finish.
 			yield return StartCoroutine(DataManager.I.InitialiseDataCO());
+			BattleFormulas.InitialiseData();
             yield return StartCoroutine(PreloadDataCO());
 
             BattleFormulas.PrintStats();
@@ -139,14 +138,18 @@ namespace RenraVio
                                 stateUnit.Experience = unitData.Experience;
                             }
                         }
-                        // Sends the edited state and then requests the status back. Each runs as
-                        // its own coroutine.
-                        StartCoroutine(DataManager.I.profileManager.GameUpdateCO(new ProfileManager.GameUpdateInputData { k = DataManager.I.profileManager.AuthKey, gamestatus = DataManager.I.profileManager.GameState }));
-                        StartCoroutine(DataManager.I.profileManager.GameStatusCO(new ProfileManager.GameStatusInputData { k = DataManager.I.profileManager.AuthKey }));
+                        // Sends the edited state, then asks for the status back after the update.
+                        StartCoroutine(UpdateThenRequestStatusCO());
                 
                     }
 
 			#endregion CHEATS            
+        }
+
+        IEnumerator UpdateThenRequestStatusCO()
+        {
+            yield return DataManager.I.profileManager.GameUpdateCO(new ProfileManager.GameUpdateInputData { k = DataManager.I.profileManager.AuthKey, gamestatus = DataManager.I.profileManager.GameState });
+            yield return DataManager.I.profileManager.GameStatusCO(new ProfileManager.GameStatusInputData { k = DataManager.I.profileManager.AuthKey });
         }
 		#endregion
 	}

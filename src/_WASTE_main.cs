@@ -175,6 +175,11 @@ namespace RenraVio
                 // Adds to the existing keys and removes none. RefreshUnlocks replaces the set
                 // instead.
                 UnlockKeys(unlocks);
+				if (!useFakeCodes)
+				{
+					DataManager.I.profileManager.GameState = ref_response.content.gamestatus;
+					DataManager.I.RefreshProfile();
+				}
 			}
 			else
 			{

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -179,7 +180,7 @@ namespace RenraVio.Battle
 				unit1 = challengesSheet.GetValue(rowIndex, "unit1");
 				unit2 = challengesSheet.GetValue(rowIndex, "unit2");
 				unit3 = challengesSheet.GetValue(rowIndex, "unit3");
-				difficultyRatio = float.Parse(challengesSheet.GetValue(rowIndex, "difficulty"));
+				difficultyRatio = float.Parse(challengesSheet.GetValue(rowIndex, "difficulty"), CultureInfo.InvariantCulture);
 				shards = int.Parse(challengesSheet.GetValue(rowIndex, "shards"));
 			}
 

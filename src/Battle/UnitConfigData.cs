@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using RenraVio.Battle;
 using UnityEngine;
@@ -408,23 +409,22 @@ namespace RenraVio.Battle
 					// lord or melee; anything else means false.
 					viewData.element = (Element)Enum.Parse(typeof(Element), viewSheet.GetValue(id, "element"), true);
 					viewData.lord = viewSheet.GetValue(id, "lord") == "x";
-					// float.Parse and int.Parse throw on empty or malformed cells, and float.Parse
-					// follows the current culture's decimal separator.
-					viewData.scale = float.Parse(viewSheet.GetValue(id, "scale"));
+					// float.Parse and int.Parse throw on empty or malformed cells.
+					viewData.scale = float.Parse(viewSheet.GetValue(id, "scale"), CultureInfo.InvariantCulture);
 
 					viewData.physical = new UnitActionData();
-					viewData.physical.vfxDuration = float.Parse(viewSheet.GetValue(id, "physical_duration"));
+					viewData.physical.vfxDuration = float.Parse(viewSheet.GetValue(id, "physical_duration"), CultureInfo.InvariantCulture);
 					viewData.physical.isMelee = viewSheet.GetValue(id, "physical_melee").Equals("x");
 
 					viewData.power1 = new UnitActionData();
-					viewData.power1.vfxDuration = float.Parse(viewSheet.GetValue(id, "power1_duration"));
+					viewData.power1.vfxDuration = float.Parse(viewSheet.GetValue(id, "power1_duration"), CultureInfo.InvariantCulture);
 					viewData.power1.isMelee = viewSheet.GetValue(id, "power1_melee").Equals("x");
 
 					viewData.power2 = new UnitActionData();
-					viewData.power2.vfxDuration = float.Parse(viewSheet.GetValue(id, "power2_duration"));
+					viewData.power2.vfxDuration = float.Parse(viewSheet.GetValue(id, "power2_duration"), CultureInfo.InvariantCulture);
 					viewData.power2.isMelee = viewSheet.GetValue(id, "power2_melee").Equals("x");
 
-					viewData.title_scale = float.Parse(viewSheet.GetValue(id, "title_scale"));
+					viewData.title_scale = float.Parse(viewSheet.GetValue(id, "title_scale"), CultureInfo.InvariantCulture);
 					viewData.title_dx = int.Parse(viewSheet.GetValue(id, "title_dx"));
 					viewData.title_dy = int.Parse(viewSheet.GetValue(id, "title_dy"));
 					viewData.focus_dy = int.Parse(viewSheet.GetValue(id, "focus_dy"));

@@ -185,7 +185,7 @@ namespace RenraVio.UI
 
             // otherwise, show new welcome
 
-            string welcomeFeedback = Localization.GetText ("UI_login_welcome", true);
+            string welcomeFeedback = Localization.GetText ("UI_login_welcome", false);
             welcomeFeedback = Localization.ReplaceParameter (welcomeFeedback, Singleton<DataManager>.I.profileManager.Username);
 
             MonoSingleton<UISession>.I.ShowFeedback (true, welcomeFeedback, EndLogin);

@@ -68,11 +68,12 @@ namespace RenraVio.UI
         public IEnumerator ShowMenuCO(UIMenuType menuType, bool skipAnimation = false)
         {
             // Collection, PreMatch and Settings fetch fresh game status first. PreMatch skips this
-            // once right after a battle, and the flag is cleared whenever an update runs.
+            // once right after a battle, clearing the flag; an update clears it too.
             bool mustTriggerUpdate = menuType == UIMenuType.Collection || menuType == UIMenuType.PreMatch || menuType == UIMenuType.Settings;
             if(menuType == UIMenuType.PreMatch && BattleFlowManager.I.JustPlayedOneBattle)
             {
                 mustTriggerUpdate = false;
+                BattleFlowManager.I.JustPlayedOneBattle = false;
             }
 
             if(mustTriggerUpdate)

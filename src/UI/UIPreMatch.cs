@@ -21,6 +21,9 @@ namespace RenraVio.UI
 
         void OnEnable()
         {
+            if (!Singleton<DataManager>.I.profileManager.IsTutorial)
+                Singleton<DataManager>.I.RefreshProfile();
+
             // enforce special formation for Training/Tutorial if in Intro
             if (Singleton<DataManager>.I.profileManager.IsTutorial)
             {
@@ -60,9 +63,6 @@ namespace RenraVio.UI
             // only in training when tutorials are enabled.
             uiMatchDifficulty.gameObject.SetActive(!isTraining && !isChallenge);   
             uiStartTutorialButton.gameObject.SetActive(isTraining && !ConfigManager.AppConfig.disableTutorial);
-
-            if (!Singleton<DataManager>.I.profileManager.IsTutorial)
-                Singleton<DataManager>.I.RefreshProfile();
         }
 
         public void SetPreMatchInfoVisible(bool choice)

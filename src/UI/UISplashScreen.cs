@@ -97,8 +97,7 @@ namespace RenraVio.UI
                 {
                     MonoSingleton<UISession>.I.ShowErrorConfirmation (VisibleErrorType.Version, () =>
                     {
-                        // The url starts with a space before it is opened.
-                        string url = " https://play.google.com/store/apps/details?id=com.example.battleapp";
+                        string url = "https://play.google.com/store/apps/details?id=com.example.battleapp";
                         url = Localization.ReplaceParameter (url, SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 
                         Debug.Log ("Opening URL " + url);

@@ -1,4 +1,5 @@
 using System.IO;
+using RenraVio.Battle;
 using RenraVio.Example;
 using RenraVio.UI;
 using UnityEngine;
@@ -12,14 +13,14 @@ namespace RenraVio.Tests
 		const string GuestButton = "SplashScreen/buttonsPanelGO/PlayAsGuestButton";
 
 		/// <summary>A folder for the server's --sheets: the shipped AppConfig with higher appconfig and
-		/// collection versions, and the shipped collection with one more unit. A request for any other
-		/// sheet finds no file there and fails.</summary>
+		/// collection versions and a cheaper level 2, and the shipped collection with one more unit.
+		/// A request for any other sheet finds no file there and fails.</summary>
 		static string NewerSheets()
 		{
 			string folder = TestGame.NewDataFolder();
 			string appConfig = Resources.Load<TextAsset>("Sheets/AppConfig").text;
 			File.WriteAllText(Path.Combine(folder, "AppConfig.txt"),
-				appConfig.Replace("version_appconfig\t1", "version_appconfig\t2").Replace("version_collection\t1", "version_collection\t2"));
+				appConfig.Replace("version_appconfig\t1", "version_appconfig\t2").Replace("version_collection\t1", "version_collection\t2").Replace("expToReachLevelTwo\t100", "expToReachLevelTwo\t40"));
 			File.WriteAllText(Path.Combine(folder, "Collection.txt"),
 				Resources.Load<TextAsset>("Sheets/Collection").text.TrimEnd() + "\nNyra\tSelmebex\tNY\tIce\tx\t\tx\tx\tx\t25\t\n");
 			return folder;
@@ -50,6 +51,7 @@ namespace RenraVio.Tests
 			TestGame.EnterAsGuest(folder);
 			Assert.True(DataManager.I.collectionManager.HasItem("Nyra"));
 			Assert.Equal(written, File.GetLastWriteTimeUtc(saved));
+			Assert.Equal(3, BattleFormulas.ExperienceToLevel(120));   // level 3 needs 113 on the served curve
 		}
 
 		[Fact]

@@ -74,10 +74,15 @@ namespace RenraVio.Tests
 			Assert.All(DataManager.I.GetGameState().units, u => Assert.Equal(0, u.Experience));
 
 			ConfigManager.I.appConfig.debugAddExp = true;
+			ConfigManager.I.appConfig.verboseLogin = true;
+			var requests = new List<string>();
+			Action<string, string, LogType> log = (text, trace, type) => { if (text.EndsWith(" gameupdate") || text.EndsWith(" gamestatus")) requests.Add(text); };
+			Application.logMessageReceived += log;
 			Host.Execute("key F1");
-			// The collection fetches the state back from the server.
-			TestGame.Click("MainMenu/CollectionButton");
-			TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.Collection) && !UIManager.I.IsAnyModalOpen(), 10, "the collection");
+			TestGame.RunUntil(() => requests.Count == 4, 10, "the update and the status");
+			Application.logMessageReceived -= log;
+			// The status is asked for once the update has finished, and brings the new state back.
+			Assert.Equal(new[] { "Profile: gameupdate", "Success gameupdate", "Profile: gamestatus", "Success gamestatus" }, requests);
 			state = DataManager.I.GetGameState();
 			Assert.All(state.units, u => Assert.Equal((5000, 10), (u.Experience, u.Level)));
 			Assert.Equal(battles + 1, state.profile.totalbattles);

@@ -59,6 +59,13 @@ namespace RenraVio.Tests
 			GameState.ProfileState profile = DataManager.I.GetGameState().profile;
 			Assert.Equal(new[] { 10, 2, 1, 1, 1, 0 }, new[] { profile.shards, profile.challengelevel, profile.totalwins, profile.winstreak, profile.totalbattles, profile.challengedelay });
 			Assert.All(DataManager.I.GetGameState().units, u => Assert.Equal(8, u.Level));
+			// The first pre-match after the battle skips the status request, the next one asks again.
+			TestGame.Click("MainMenu/ArenaButton");
+			TestGame.Click("PreMatch/BackButton");
+			TestGame.RunUntilMainMenu();
+			GameState state = DataManager.I.GetGameState();
+			TestGame.Click("MainMenu/ArenaButton");
+			TestGame.RunUntil(() => DataManager.I.GetGameState() != state, 10, "the status");
 
 			// The next start logs in by key and gets the saved levels back.
 			TestGame.Start(folder);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using RenraVio.Battle;
 using RenraVio.Example;
@@ -99,45 +100,63 @@ namespace RenraVio.Tests
 			TestGame.Click("ContextualMenu/ReplaceButton");
 			ClickListUnit("Koga");
 			Assert.Equal(new[] { "Karak", "Koga", "Ossa" }, Team());
+
+			// Offline, the pre-match opened again shows the team that fights.
+			TestGame.StopServer();
+			TestGame.Click("ManageTeam/CloseButton");
+			TestGame.Click("PreMatch/BackButton");
+			TestGame.RunUntilMainMenu();
+			OpenPreMatch("ArenaButton");
+			Assert.Equal(Team(), TeamShown());
 		}
 
 		[Fact]
 		public void PreMatchShowsEnemiesCyclesDifficultyAndStartsDueChallenge()
 		{
-			EnterPastTutorial();
-			OpenPreMatch("ArenaButton");
-			MatchManager match = DataManager.I.matchManager;
-			Assert.Equal(MatchType.Random, match.MatchConfig.MatchType);
-			var enemies = UIPreMatch.I.enemyTeamUI.Buttons.ToList();
-			Assert.Equal(match.EnemyTeam.Units.Select(u => u.ItemKey), enemies.Select(b => b.Key));
-			Assert.Equal(3, enemies.Select(b => b.Key).Distinct().Count());
-			Assert.All(enemies, b => Assert.False(b.Card.levelText.gameObject.activeSelf || b.Card.button.interactable));
-			Assert.Null(Host.Find("PreMatch/EnemyTeam/TeamLevel"));
-			Assert.Equal("Combat", Host.Find("PreMatch/ChallengeTitle/Text").GetComponent<UnityEngine.UI.Text>().text);
-
-			string[] seen = new[] { "CycleRight", "CycleRight", "CycleLeft", "CycleLeft", "CycleLeft" }.Select(button =>
+			// On a device that writes decimals with a comma, the sheets still read as written.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+			try
 			{
-				TestGame.Click("PreMatch/Options/Difficulty/" + button);
-				return match.MatchConfig.Difficulty + " " + Host.Find("Difficulty/textUI").GetComponent<UnityEngine.UI.Text>().text;
-			}).ToArray();
-			Assert.Equal(new[] { "Hard Difficulty : Hard", "Easy Difficulty : Easy", "Hard Difficulty : Hard", "Normal Difficulty : Normal", "Easy Difficulty : Easy" }, seen);
+				EnterPastTutorial();
+				OpenPreMatch("ArenaButton");
+				MatchManager match = DataManager.I.matchManager;
+				Assert.Equal(MatchType.Random, match.MatchConfig.MatchType);
+				var enemies = UIPreMatch.I.enemyTeamUI.Buttons.ToList();
+				Assert.Equal(match.EnemyTeam.Units.Select(u => u.ItemKey), enemies.Select(b => b.Key));
+				Assert.Equal(3, enemies.Select(b => b.Key).Distinct().Count());
+				Assert.All(enemies, b => Assert.False(b.Card.levelText.gameObject.activeSelf || b.Card.button.interactable));
+				Assert.Null(Host.Find("PreMatch/EnemyTeam/TeamLevel"));
+				Assert.Equal("Combat", Host.Find("PreMatch/ChallengeTitle/Text").GetComponent<UnityEngine.UI.Text>().text);
 
-			TestGame.Click("PreMatch/BackButton");
-			TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.MainMenu), 5, "the main menu");
-			DataManager.I.GetGameState().profile.challengedelay = ConfigManager.I.appConfig.battlesBeforeChallengeMax;
-			OpenPreMatch("ArenaButton");
-			Assert.Equal(MatchType.Challenge, match.MatchConfig.MatchType);
-			Assert.True(UIManager.I.IsModalOpen(UIMenuType.ChallengeScreen));
-			Assert.Equal("Challenge 1", Host.Find("ChallengeScreen/ChallengeTitle/Text").GetComponent<UnityEngine.UI.Text>().text);
-			Assert.Equal(new[] { "Gredd", "Ossa", "Voidus" }, match.EnemyTeam.Units.Select(u => u.ItemKey));
-			Assert.Null(Host.Find("PreMatch/Options/Difficulty"));
+				string[] seen = new[] { "CycleRight", "CycleRight", "CycleLeft", "CycleLeft", "CycleLeft" }.Select(button =>
+				{
+					TestGame.Click("PreMatch/Options/Difficulty/" + button);
+					return match.MatchConfig.Difficulty + " " + Host.Find("Difficulty/textUI").GetComponent<UnityEngine.UI.Text>().text;
+				}).ToArray();
+				Assert.Equal(new[] { "Hard Difficulty : Hard", "Easy Difficulty : Easy", "Hard Difficulty : Hard", "Normal Difficulty : Normal", "Easy Difficulty : Easy" }, seen);
 
-			TestGame.Click("ChallengeScreen");
-			Assert.False(UIManager.I.IsAnyModalOpen());
-			Assert.NotNull(Host.Find("PreMatch/EnemyTeam/TeamLevel"));
-			Assert.All(UIPreMatch.I.enemyTeamUI.Buttons, b => Assert.True(b.Card.levelText.gameObject.activeSelf));
-			TestGame.Click("PreMatch/Buttons/FightButton");
-			TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.BattleScreen), 5, "the battle screen");
+				TestGame.Click("PreMatch/BackButton");
+				TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.MainMenu), 5, "the main menu");
+				DataManager.I.GetGameState().profile.challengedelay = ConfigManager.I.appConfig.battlesBeforeChallengeMax;
+				OpenPreMatch("ArenaButton");
+				Assert.Equal(MatchType.Challenge, match.MatchConfig.MatchType);
+				Assert.True(UIManager.I.IsModalOpen(UIMenuType.ChallengeScreen));
+				Assert.Equal("Challenge 1", Host.Find("ChallengeScreen/ChallengeTitle/Text").GetComponent<UnityEngine.UI.Text>().text);
+				Assert.Equal(new[] { "Gredd", "Ossa", "Voidus" }, match.EnemyTeam.Units.Select(u => u.ItemKey));
+				Assert.Null(Host.Find("PreMatch/Options/Difficulty"));
+
+				TestGame.Click("ChallengeScreen");
+				Assert.False(UIManager.I.IsAnyModalOpen());
+				Assert.NotNull(Host.Find("PreMatch/EnemyTeam/TeamLevel"));
+				Assert.All(UIPreMatch.I.enemyTeamUI.Buttons, b => Assert.True(b.Card.levelText.gameObject.activeSelf));
+				TestGame.Click("PreMatch/Buttons/FightButton");
+				TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.BattleScreen), 5, "the battle screen");
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

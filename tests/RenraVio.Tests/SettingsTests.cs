@@ -82,6 +82,12 @@ namespace RenraVio.Tests
 				Localization.PlaceTextOnUI(label, "משחק כאורח בלבד");
 				Assert.Equal(" חרואכ קחשמ\nדבלב", label.text);
 
+				// The welcome after a login is fixed once, as the other texts.
+				TestGame.Click("SplashScreen/buttonsPanelGO/LoginButton");
+				TestGame.LogIn("alice", "secret1");
+				TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.StatusFeedback), 30, "the welcome");
+				Assert.Equal(" ,אבה ךורב\nalice!", TextAt("StatusFeedback/correctPanelGO/correctText"));
+
 				CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
 				Host.appConfig.defaultLanguage = "he";
 				Localization.LoadCurrentLanguage();
@@ -127,7 +133,7 @@ namespace RenraVio.Tests
 				TestGame.RunUntil(() => UIManager.I.IsModalOpen(UIMenuType.UserConfirmation), 60, "the version dialog");
 				Assert.Equal("Update required", TextAt("UserConfirmation/titleText"));
 				TestGame.Click("UserConfirmation/buttonAccept");
-				Assert.Contains("play.google.com/store", Assert.Single(Application.openedUrls));
+				Assert.Equal("https://play.google.com/store/apps/details?id=com.example.battleapp", Assert.Single(Application.openedUrls));
 				Assert.True(Application.quitRequested);
 				Assert.Null(Host.Find("SplashScreen/buttonsPanelGO/PlayAsGuestButton"));
 			}

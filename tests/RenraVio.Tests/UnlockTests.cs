@@ -69,6 +69,7 @@ namespace RenraVio.Tests
 			Click(Reveal + "BackButton");
 			Assert.Equal("Enter your code", TextAt(Insert + "inputCodeText"));
 			Assert.True(DataManager.I.unlockManager.IsUnlocked("GR") && DataManager.I.unlockManager.IsUnlocked("OS"));
+			Assert.Contains("c_OS", DataManager.I.GetGameState().Keys);
 
 			Click(Insert + "closeButton");
 			OpenCollectionItem("Ossa");
