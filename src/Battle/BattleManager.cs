@@ -360,6 +360,7 @@ namespace RenraVio.Battle
                 // skipped so they are never started twice.
                 for ( int i = pendingActions.Count - 1; i >= 0; i-- )
                 {
+                    if ( i >= pendingActions.Count ) continue;
                     ActionRequest battleAction = pendingActions [ i ];
 
                     if ( battleAction.isPerforming )
@@ -373,8 +374,9 @@ namespace RenraVio.Battle
                         PerformAction( battleAction );
 
                         // Yielding one frame after starting an action lets the view register the
-                        // new animation before canPerform is asked again. The list may also change
-                        // while it runs, because FinishAction removes entries.
+                        // new animation before canPerform is asked again. Meanwhile FinishAction and
+                        // RemoveAllActionsOf may take entries out, so an index past the list's end
+                        // is skipped at the top of the loop.
                         yield return null; // Wait until it's not possible to perform another action
                     }
 

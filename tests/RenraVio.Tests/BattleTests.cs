@@ -274,6 +274,29 @@ namespace RenraVio.Tests
 		}
 
 		[Fact]
+		public void QueuedActionsStillRunWhenUnitsLeaveTheQueueWhileItIsScanned()
+		{
+			TestGame.StartServer();
+			BattleGame.EnterAsPlayer();
+			BattleGame.Fight(MatchType.Random);
+			BattleManager battle = BattleManager.I;
+			BattleUnit[] units = battle.PlayerBattleTeam.Units.ToArray();
+			var hits = BattleGame.RecordHits();
+
+			// Three attacks queued; the scan starts the oldest and waits a frame, in which the
+			// two other attackers fall and their entries leave the queue.
+			foreach (BattleUnit unit in units)
+				Assert.True(unit.TryRequestAction(BattleActionType.PhysicalAttack));
+			PlayerLoop.Frame();
+			Assert.True(units[0].IsActing);
+			foreach (BattleUnit unit in units.Skip(1))
+				unit.ReceiveDamage(null, 100000, BattleActionType.HyperBeastAttack, ElementalAttackType.None, false);
+
+			// The enemies' later attacks are still performed.
+			TestGame.RunUntil(() => hits.Any(h => h.action == BattleActionType.PhysicalAttack && h.defender == units[0]), 15, "an enemy attack");
+		}
+
+		[Fact]
 		public void BattleEndsWhenATeamIsDownAndTheOtherWins()
 		{
 			TestGame.StartServer();
