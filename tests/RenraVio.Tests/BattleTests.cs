@@ -45,6 +45,12 @@ namespace RenraVio.Tests
 			TestGame.Click(Host.PathOf(avatar.GetComponentInChildren<UIUnitBattleAvatarButton>().gameObject));
 		}
 
+		/// <summary>Knocks a unit down with one blow that no defence survives.</summary>
+		public static void Down(BattleUnit unit)
+		{
+			unit.ReceiveDamage(null, 100000, BattleActionType.HyperBeastAttack, ElementalAttackType.None, false);
+		}
+
 		/// <summary>Every hit a unit of the battle takes: the defender and the kind of action.</summary>
 		public static List<(BattleUnit defender, BattleActionType action, int damage)> RecordHits()
 		{
@@ -289,8 +295,7 @@ namespace RenraVio.Tests
 				Assert.True(unit.TryRequestAction(BattleActionType.PhysicalAttack));
 			PlayerLoop.Frame();
 			Assert.True(units[0].IsActing);
-			foreach (BattleUnit unit in units.Skip(1))
-				unit.ReceiveDamage(null, 100000, BattleActionType.HyperBeastAttack, ElementalAttackType.None, false);
+			units.Skip(1).ToList().ForEach(BattleGame.Down);
 
 			// The enemies' later attacks are still performed.
 			TestGame.RunUntil(() => hits.Any(h => h.action == BattleActionType.PhysicalAttack && h.defender == units[0]), 15, "an enemy attack");
@@ -303,15 +308,14 @@ namespace RenraVio.Tests
 			BattleGame.EnterAsPlayer();
 			BattleGame.Fight(MatchType.Random);
 			BattleManager battle = BattleManager.I;
-			void Down(BattleUnit unit) => unit.ReceiveDamage(null, 100000, BattleActionType.HyperBeastAttack, ElementalAttackType.None, false);
 
-			battle.EnemyBattleTeam.Units.Take(2).ToList().ForEach(Down);
+			battle.EnemyBattleTeam.Units.Take(2).ToList().ForEach(BattleGame.Down);
 			PlayerLoop.Run(1.5f);
 			Assert.False(battle.BattleEnded);
 			// A blow dealt before its target fell lands after the fall.
-			Down(battle.EnemyBattleTeam.Units.First());
+			BattleGame.Down(battle.EnemyBattleTeam.Units.First());
 
-			battle.PlayerBattleTeam.Units.ToList().ForEach(Down);
+			battle.PlayerBattleTeam.Units.ToList().ForEach(BattleGame.Down);
 			PlayerLoop.Run(0.1f);
 			Assert.True(battle.BattleEnded);
 			Assert.False(battle.PlayerWon);
