@@ -475,7 +475,7 @@ namespace RenraVio
             }
             string[] playerUnits = new string[3];
             int[] playerLevels = new int[3];
-            for (int i = 0; i < DataManager.I.matchManager.EnemyTeam.Units.Count(); i++)
+            for (int i = 0; i < DataManager.I.teamManager.PlayerTeam.Units.Count(); i++)
             {
                 var unit = DataManager.I.teamManager.PlayerTeam.GetUnitDataAtSlot(i);
                 playerUnits[i] = DataManager.I.collectionManager.GetItem(unit.ItemKey).GetServerCode();

@@ -247,14 +247,16 @@ namespace RenraVio
 
         private IEnumerator LoadCodeMatches()
         {
-            if (codeMatchDict == null)
+            if (codeMatchDict == null || codeMatchDict.Count == 0)
             {
-                // Created before the request, so later calls skip loading even if this one
-                // returned no entries.
+                // Created before the request; a table that came back empty is asked for again on
+                // the next call.
                 codeMatchDict = new Dictionary<string, string[]>();
 
                 var response = new ResponseWrapper<CodeMatchData>();
                 yield return DataManager.I.LoadResponse("codematches", response, false);
+                if (response.content == null)
+                    yield break;
                 foreach (var entry in response.content.entries)
                 {
                     // If a code repeats, the last entry's unlocks win.

@@ -1005,7 +1005,7 @@ namespace RenraVio.Battle
                 }
             }
 
-            for ( int i = 0; i < iterations; ++i )
+            for ( int i = 0; i < iterations && battlePhase == BattlePhase.Play; ++i )
             {
                 totalBattleTicks++;
 

@@ -369,6 +369,11 @@ public class BattleUnitView : MonoBehaviour
 		SetDebugColor(color);
 		yield return PlayAnimationCO("ExecuteAttack", MonoSingleton<ConfigManager>.I.battleConfig.executeAttackAnimDelay);
 
+		if(isHirok)
+		{
+			StartCoroutine(AppearCO());
+		}
+
 		// The wait uses the action's own effect duration when positive, else the configured
 		// default, plus a shared offset.
 		if (!MonoSingleton<ConfigManager>.I.battleConfig.instantAnimations && actionType != BattleActionType.PhysicalAttack)
@@ -378,11 +383,6 @@ public class BattleUnitView : MonoBehaviour
 				duration = actionData.vfxDuration;
 			else
 				duration = actionType == BattleActionType.PhysicalAttack ? MonoSingleton<ConfigManager>.I.battleConfig.physicalAttackDefaultDuration : MonoSingleton<ConfigManager>.I.battleConfig.elementalAttackDefaultDuration;
-
-			if(isHirok)
-			{
-				StartCoroutine(AppearCO());
-			}
 
 			duration += MonoSingleton<ConfigManager>.I.battleConfig.specialAttackDurationOffset;
             yield return new WaitForSeconds(duration);
@@ -525,8 +525,8 @@ public class BattleUnitView : MonoBehaviour
 		var t = 0f;
 		while (t < 1)
 		{
-			// While paused this waits one frame, but t still advances afterwards in the same step.
-			if(MonoSingleton<BattleManager>.I.IsPaused)
+			// While paused the move waits, and goes on from where it stood on resume.
+			while(MonoSingleton<BattleManager>.I.IsPaused)
 			{
 				yield return null;
 			}

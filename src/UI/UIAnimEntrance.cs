@@ -21,6 +21,7 @@ namespace RenraVio.UI {
         /// Hiding first means a retrigger restarts every entrance from the hidden state.
         /// </summary>
         public void Trigger() {
+            StopAllCoroutines();
             HideAll();
             StartCoroutine(EnableCO());
         }

@@ -141,7 +141,7 @@ namespace RenraVio.UI
 			if(keepUpdatingScrollPosition) {
 				// A normalized position of (0, 1) is the top-left, which puts the list back at its
 				// start.
-				infoTabGO.GetComponentInChildren<ScrollRect>().normalizedPosition = new Vector2(0, 1);
+				infoTabGO.GetComponentInChildren<ScrollRect>(true).normalizedPosition = new Vector2(0, 1);
 			}
 		}
 		

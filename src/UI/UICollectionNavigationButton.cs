@@ -21,6 +21,12 @@ namespace RenraVio.UI
 			Previous
 		}
 
+		void OnEnable()
+		{
+			// A slide cut short by closing the screen never reached RefreshData; it runs on return.
+			if(waitForActionEnd) RefreshData();
+		}
+
 		protected override void OnTrigger()
 		{
 			// Blocks further presses or swipes until RefreshData runs after the slide.

@@ -58,8 +58,9 @@ namespace RenraVio.UI
         public void ForceClose ()
         {
             tooltip.gameObject.SetActive (false);
-            // Clears the shared slot even when another button's tooltip is the one tracked.
-            currentOpenTooltip = null;
+            // Clears the shared slot only when it tracks this button's tooltip.
+            if (currentOpenTooltip == tooltip)
+                currentOpenTooltip = null;
         }
     }
 }

@@ -9,11 +9,11 @@ namespace RenraVio.UI
 		UICollectionItemData collectionItemData;
 		
 		/// <summary>
-		/// collectionItemData is never assigned in this class, so this call relies on it being set
-		/// elsewhere.
+		/// collectionItemData is the detail screen this button sits in, looked up on the first click.
 		/// </summary>
 		protected override void OnTrigger()
 		{
+			if (collectionItemData == null) collectionItemData = GetComponentInParent<UICollectionItemData>();
 			collectionItemData.ShowInfoTab( infoTabType );
 		}
     }

@@ -59,7 +59,7 @@ namespace RenraVio.UI
             
             if (MonoSingleton<ConfigManager>.I.appConfig.verboseLogin)
             {
-                Debug.Log("Login - trying to login user "+userInputFieldUI.name);   
+                Debug.Log("Login - trying to login user "+userInputFieldUI.text);   
             }
             
             var response = new ResponseWrapper<ProfileManager.LoginResponseData>();
@@ -72,7 +72,7 @@ namespace RenraVio.UI
             {
                 var rInputData = new ProfileManager.RegisterInputData
                 {
-                    i = "www",
+                    i = SystemInfo.deviceUniqueIdentifier,
                     p = passwordInputFieldUI.text,
                     u = userInputFieldUI.text,
                 };

@@ -13,11 +13,10 @@ namespace RenraVio.UI
         {
             Debug.Log ("Opening URL " + url);
 
-            // The replaced url is written back to the field, so later clicks start from the
-            // replaced value, not the template.
-            url = Localization.ReplaceParameter(url, SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            // The field keeps the template, so each click puts in the language loaded then.
+            var localizedUrl = Localization.ReplaceParameter(url, SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 
-            Application.OpenURL (url);
+            Application.OpenURL (localizedUrl);
         }
     }
 }

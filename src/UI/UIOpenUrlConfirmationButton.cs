@@ -18,10 +18,10 @@ namespace RenraVio.UI
             {
                 // The parameter is replaced inside the confirm callback, so the language used is
                 // the one loaded at confirmation time.
-                url = Localization.ReplaceParameter (url, SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+                var localizedUrl = Localization.ReplaceParameter (url, SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 
-                Debug.Log ("Opening URL " + url);
-                Application.OpenURL (url);
+                Debug.Log ("Opening URL " + localizedUrl);
+                Application.OpenURL (localizedUrl);
             },
             () =>
             {

@@ -50,8 +50,8 @@ namespace RenraVio.UI
                 MonoSingleton<UIManager>.I.ShowMenu(UIMenuType.ChallengeScreen, playSFX: false);         
             }
 
-            // This subscribes again on every enable and never unsubscribes, so the handler is
-            // added once per open.
+            // Taken off first, so the handler is subscribed once however often the screen opens.
+            uiMatchDifficulty.onDifficultyChange -= HandleMatchConditionsUpdate;
             uiMatchDifficulty.onDifficultyChange += HandleMatchConditionsUpdate;
 
             SetPreMatchInfoVisible(true);

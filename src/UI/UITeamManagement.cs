@@ -336,6 +336,9 @@ namespace RenraVio.UI
             
             // Also ends any auto-scroll, which re-enables scroll-triggered resets.
             isAutoScrolling = false;
+            if (autoScrollCO != null)
+                StopCoroutine(autoScrollCO);
+            autoScrollCO = null;
         }
 
         void SelectTeamMemberFromList(UIUnitButton teamUnitButton, UIUnitButton listUnitButton)

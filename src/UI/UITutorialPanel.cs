@@ -70,6 +70,12 @@ namespace RenraVio.UI {
             if(currentInstance.tipArea != null)
                 currentInstance.tipArea.GetComponent<Image>().enabled = false;
 
+            // Without a shown area only the transparent left rectangle stays, blocking input.
+            if(currentInstance.shownArea == null) {
+                bgLeft.gameObject.SetActive(true);
+                return;
+            }
+
             // Taken before re-anchoring, so the size stays the one laid out under the original
             // anchors.
             var shownRect = currentInstance.shownArea.rect;
@@ -113,13 +119,13 @@ namespace RenraVio.UI {
                 bgRight.gameObject.SetActive(usesShownArea);
                 bgBot.gameObject.SetActive(usesShownArea);
                 bgTop.gameObject.SetActive(usesShownArea);
-            }
 
-            // Half-transparent black dims everything outside the shown area.
-            bgLeft.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
-            bgRight.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
-            bgBot.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
-            bgTop.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
+                // Half-transparent black dims everything outside the shown area.
+                bgLeft.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
+                bgRight.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
+                bgBot.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
+                bgTop.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
+            }
 
             if(currentInstance.shownArea != null)
                 currentInstance.shownArea.GetComponent<Image>().enabled = false;
@@ -139,7 +145,8 @@ namespace RenraVio.UI {
                 currentInstance.textArea.gameObject.SetActive(usesText);
             if(currentInstance.tipArea != null)
                 currentInstance.tipArea.gameObject.SetActive(usesTip);
-            currentInstance.shownArea.gameObject.SetActive(usesShownArea);
+            if(currentInstance.shownArea != null)
+                currentInstance.shownArea.gameObject.SetActive(usesShownArea);
             currentInstance.gameObject.SetActive(false);
             this.gameObject.SetActive(false);
         }

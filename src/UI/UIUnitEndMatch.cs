@@ -119,7 +119,8 @@ namespace RenraVio.UI
             StopAllCoroutines();
             
             levelText.text = currentLevel.ToString();
-            FillExperienceBar(Mathf.InverseLerp(BattleFormulas.LevelToExperience(currentLevel), BattleFormulas.LevelToExperience(currentLevel + 1), currentExperience));
+            // At the maximum level the bar is full, as the animation shows it.
+            FillExperienceBar(currentLevel == MonoSingleton<ConfigManager>.I.battleConfig.maxLevel ? 1f : Mathf.InverseLerp(BattleFormulas.LevelToExperience(currentLevel), BattleFormulas.LevelToExperience(currentLevel + 1), currentExperience));
             
             levelUpAnimation.Rewind();
             levelUpAnimation.Stop();

@@ -128,6 +128,9 @@ namespace RenraVio.UI
                 Localization.GetTextUI (correctCodeText, "UI_code_CorrectCode");
 
                 inputFieldUI.text = string.Empty;
+
+                // Shows the message for 2 s before the input comes back.
+                yield return new WaitForSeconds (2f);
             }
             else
             {

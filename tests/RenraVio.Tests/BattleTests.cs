@@ -93,16 +93,19 @@ namespace RenraVio.Tests
 			Assert.Null(Host.Find("HyperBeastButton"));
 
 			// Powers are tapped as they come, until one team is down.
-			bool damageShown = false, playerDown = false, enemyDown = false;
+			bool playerDown = false, enemyDown = false;
+			var damageSizes = new List<int>();
 			battle.onBattleEnd += () => (playerDown, enemyDown) = (player.AllUnitsDead(), enemy.AllUnitsDead());
 			TestGame.RunUntil(() =>
 			{
-				damageShown |= Host.Find("TextDamagePrefab_Copy/baseDamage") != null;
+				GameObject damage = Host.Find("TextDamagePrefab_Copy/baseDamage");
+				if (damage != null) damageSizes.Add(damage.GetComponent<UnityEngine.UI.Text>().fontSize);
 				BattleUnit ready = player.Units.FirstOrDefault(u => u.CanPerformAnElementalAttack() && !battle.IsUnitActionPending(u, BattleActionType.ElementalAttack));
 				if (ready != null) BattleGame.TapPower(ready);
 				return battle.BattleEnded;
 			}, 300, "the end of the battle");
-			Assert.True(damageShown);
+			// A hit's size follows its damage against the median: an ordinary one is not the largest.
+			Assert.Contains(damageSizes, size => size < 90);
 			Assert.Contains(hits, h => h.action == BattleActionType.ElementalAttack && h.defender.BattleTeam == enemy);
 			Assert.Contains(hits, h => h.action == BattleActionType.PhysicalAttack && h.defender.BattleTeam == player);
 			Assert.True(playerDown || enemyDown);

@@ -113,6 +113,14 @@ namespace RenraVio.Tests
 			Assert.Equal("Zefyr", TextAt(Item + "Header/Name"));
 			Swipe("right");
 			Assert.Equal("Koga", TextAt(Item + "Header/Name"));
+
+			// An info tab button on the item's screen shows its tab.
+			var infoButton = new GameObject("InfoTabButton");
+			infoButton.transform.SetParent(Host.Find(Item.TrimEnd('/')).transform);
+			infoButton.AddComponent<Button>();
+			infoButton.AddComponent<UIInfoTabButton>().infoTabType = InfoTabType.Info;
+			TestGame.Click(Item + "InfoTabButton");
+			Assert.NotNull(Host.Find(Item + "unlockedPanelGO/infoTabGO"));
 		}
 
 		[Fact]
@@ -143,6 +151,14 @@ namespace RenraVio.Tests
 			Swipe("left");
 			SwipeDetector.detectorDisabled = false;
 			Assert.Equal("Karak", TextAt(Item + "Header/Name"));
+
+			// The item left in the middle of a step steps again when opened next.
+			UnityEngine.EventSystems.EventSystem.Click(Host.Find(Item + "NextButton"));
+			TestGame.Click("CollectionItem/BackButton");
+			TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.Collection) && !UIManager.I.IsAnyModalOpen(), 10, "the collection");
+			ClickCard("Karak");
+			TestGame.Click(Item + "NextButton");
+			Assert.Equal("Koga", TextAt(Item + "Header/Name"));
 		}
 	}
 }

@@ -140,6 +140,7 @@ namespace RenraVio.Tests
 				TestGame.RunUntil(() => TestGame.IsMenu(UIMenuType.MainMenu), 5, "the main menu");
 				DataManager.I.GetGameState().profile.challengedelay = ConfigManager.I.appConfig.battlesBeforeChallengeMax;
 				OpenPreMatch("ArenaButton");
+				Assert.Single(UIPreMatch.I.uiMatchDifficulty.onDifficultyChange.GetInvocationList());
 				Assert.Equal(MatchType.Challenge, match.MatchConfig.MatchType);
 				Assert.True(UIManager.I.IsModalOpen(UIMenuType.ChallengeScreen));
 				Assert.Equal("Challenge 1", Host.Find("ChallengeScreen/ChallengeTitle/Text").GetComponent<UnityEngine.UI.Text>().text);

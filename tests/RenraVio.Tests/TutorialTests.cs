@@ -114,14 +114,28 @@ namespace RenraVio.Tests
 			Follow("tutorial_welcome", "TutorialPanel");
 			PlayerLoop.Run(3);
 			Assert.Equal(Localization.GetText("tutorial_welcome", false), Prompt());
+			// The team step's shown area is switched off: the screen is not dimmed around it.
+			Step(UIMenuType.PreMatch, "Team").shownArea.gameObject.SetActive(false);
 			TestGame.Click("MainMenu/ArenaButton");
 
 			Follow("tutorial_team");
+			Assert.Equal(0f, Host.Find("TutorialPanel/DimLeft").GetComponent<Image>().color.a);
 			PlayerLoop.Run(5);
 			Assert.Equal(Localization.GetText("tutorial_team", false), Prompt());
 			TestGame.Click("TutorialPanel");
 			Assert.Null(Prompt());
 			Assert.False(UIManager.I.IsAnyModalOpen());
+
+			// A step with no shown area shows and ends as the others do.
+			Step(UIMenuType.ManageTeam, "UnitList").shownArea = null;
+			TestGame.Click(TeamSlot2);
+			Follow("tutorial_unitlist", "ManageTeam/UnitScroll/UnitList/Unit(Clone)#2/CardSlot/Card(Clone)");
+			Follow("tutorial_use");
+		}
+
+		static TutorialInstance Step(UIMenuType menu, string name)
+		{
+			return UIManager.I.Menus.First(m => m.Type == menu).GetComponentsInChildren<TutorialInstance>(true).First(t => t.name == name);
 		}
 
 		[Fact]

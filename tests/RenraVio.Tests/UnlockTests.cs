@@ -67,7 +67,7 @@ namespace RenraVio.Tests
 			Click(Reveal + "unlockAnimationElement");
 			RunUntil(() => TextAt(Reveal + "unlockAnimationElement/textName") == "Ossa", 5, "the second reveal");
 			Click(Reveal + "BackButton");
-			Assert.Equal("Enter your code", TextAt(Insert + "inputCodeText"));
+			RunUntil(() => TextAt(Insert + "inputCodeText") == "Enter your code", 3, "the input");
 			Assert.True(DataManager.I.unlockManager.IsUnlocked("GR") && DataManager.I.unlockManager.IsUnlocked("OS"));
 			Assert.Contains("c_OS", DataManager.I.GetGameState().Keys);
 
@@ -102,6 +102,7 @@ namespace RenraVio.Tests
 				Assert.Null(SendCode("KRA2F6H9J4L1S3UE"));
 				RunUntil(() => Host.Find(Reveal + "BackButton") != null, 5, "the reveal");
 				Click(Reveal + "BackButton");
+				RunUntil(() => TextAt(Insert + "inputCodeText") == "Enter your code", 3, "the input");
 				Assert.Equal("This code has already been used.", SendCode("KRA2F6H9J4L1S3UE"));
 				Assert.Equal(new[] { "C01", "C02" }, errors);
 			}
