@@ -127,8 +127,7 @@ namespace RenraVio.UI {
                 bgTop.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
             }
 
-            if(currentInstance.shownArea != null)
-                currentInstance.shownArea.GetComponent<Image>().enabled = false;
+            currentInstance.shownArea.GetComponent<Image>().enabled = false;
 
             // Restores the designer's anchors so later layouts of the same instance start from the
             // same state.
