@@ -117,6 +117,8 @@ namespace RenraVio
 
                 Debug.Log("Response data: " + response.data);
             }
+
+            www.Dispose();
         }
 
         /// <summary>
@@ -135,6 +137,7 @@ namespace RenraVio
             {
                 action(true);
             }
+            www.Dispose();
         }
     }
 }

@@ -150,6 +150,7 @@ namespace RenraVio.Battle
 						DataManager.I.GetGameState().profile.ResetEnemyTeam();
 					}
 					UIManager.I.ShowMenu (UIMenuType.MainMenu);
+					JustPlayedOneBattle = true;
 					yield break;
 				}
 				UIManager.I.ShowMenu (UIMenuType.MatchEnd);
@@ -163,8 +164,8 @@ namespace RenraVio.Battle
 				UIManager.I.ShowMenu(UIMenuType.MainMenu);
 			}
 
-			// Set only when the flow reaches the end; every earlier yield break leaves it
-			// unchanged.
+			// Set once the fight has been played (the offline exit above sets it too); leaving
+			// before the scene loads leaves it unchanged.
 			JustPlayedOneBattle = true;
 		}
 

@@ -198,6 +198,8 @@ namespace RenraVio.UI
                 RefreshCardColor();
                 portraitImage.color = Color.white;
                 fullIconImage.color = Color.white;
+                // An owned unit gets its level and level top back.
+                if (unitData != null) SetUnitData(unitData);
             }
         }
 

@@ -38,7 +38,7 @@ namespace UnityEngine.Networking
 		}
 	}
 
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
@@ -66,6 +66,8 @@ namespace UnityEngine.Networking
 		}
 
 		string contentType;
+
+		public void Dispose() { message.Dispose(); }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -112,7 +114,7 @@ namespace UnityEngine.Networking
 namespace UnityEngine
 {
 	/// <summary>A GET request that a coroutine waits for; error stays null on success.</summary>
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, System.IDisposable
 	{
 		readonly Networking.UnityWebRequest request;
 		readonly Networking.UnityWebRequestAsyncOperation operation;
@@ -132,5 +134,6 @@ namespace UnityEngine
 			}
 		}
 		public string error { get { return request.isDone ? request.error : null; } }
+		public void Dispose() { request.Dispose(); }
 	}
 }
