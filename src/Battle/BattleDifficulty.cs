@@ -109,7 +109,7 @@ namespace RenraVio.Battle
             maxLevelUnits.Add(unitDatas.Where(x => !maxLevelUnits.Contains(x)).MaxBy(x => x.Level));
             maxLevelUnits.Add(unitDatas.Where(x => !maxLevelUnits.Contains(x)).MaxBy(x => x.Level));
 
-            var avgLevel = (float)maxLevelUnits.Sum(x => x.Level) / 3f;
+            var avgLevel = maxLevelUnits.Sum(x => x.Level) / 3f;
             Debug.Log("Avg best units: " + avgLevel);
             Debug.Log("Next challenge number: " + NextChallengeNumber);
             Debug.Log("Next challenge level: " + NextChallengeLevel);

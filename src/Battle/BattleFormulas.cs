@@ -123,7 +123,7 @@ namespace RenraVio.Battle
 			defencePhysical *= positionDefenseMultiplier;
 
 			//Formula means: Attack x (Defense - (Defense/Attack))
-			float damage = attackPhysical * fromStatToDamage * ((defenseMultipier) - (defencePhysical * (((float)1f) / (attackPhysical))))/(defenseMultipier);
+			float damage = attackPhysical * fromStatToDamage * ((defenseMultipier) - (defencePhysical * (1f / (attackPhysical))))/(defenseMultipier);
 
 			//Happens at ElementalAttackDamageFromTo
 			if (elementalDamage == false)
@@ -175,7 +175,7 @@ namespace RenraVio.Battle
 			defenceElemental *= positionDefenseMultiplier;
 
 			//Formula means: Attack x (Defense - (Defense/Attack))
-			float damage = attackElemental * baseMultiplier * ((defenseMultipier) - (defenceElemental * (((float)1f) / (attackElemental)))) / (defenseMultipier);
+			float damage = attackElemental * baseMultiplier * ((defenseMultipier) - (defenceElemental * (1f / (attackElemental)))) / (defenseMultipier);
 
 			//Add Physical Damage
 			damage += PhysicalAttackDamageFromTo(attackingUnit, defendingUnit, affectedByDifficulty, positionAttackMultiplier, positionDefenseMultiplier, elementalDamage: true);
@@ -227,7 +227,7 @@ namespace RenraVio.Battle
 			defenceElemental *= positionDefenseMultiplier;
 
 			//Formula means: Attack x (Defense - (Defense/Attack))
-			float damage = elementalPower * ((defenseMultipier) - (defenceElemental * (((float)1f) / (elementalPower)))) / (defenseMultipier);
+			float damage = elementalPower * ((defenseMultipier) - (defenceElemental * (1f / (elementalPower)))) / (defenseMultipier);
 			damage *= elementModifierAgainst;
 			damage *= baseMultiplier;
 			damage *= ConfigManager.BattleConfig.bigNumbersMultiplier;

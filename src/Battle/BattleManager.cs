@@ -1078,7 +1078,7 @@ namespace RenraVio.Battle
                     // the number of battles played. Example: 30 enemy losses out of 50 gives
                     // 60.0%.
                     Debug.Log( $"Player wins: {( ( lostByEnemy * 1.0f ) / instantBattlesNumber * 100.0f ).ToString( "0.0" )}%" );
-                    Debug.Log( $"Average battle duration: {( ( totalBattleSecondsSum * 1.0f ) / instantBattlesNumber ).ToString( "0.00" )} seconds" );
+                    Debug.Log( $"Average battle duration: {( totalBattleSecondsSum / instantBattlesNumber ).ToString( "0.00" )} seconds" );
                 }
             }
         }
