@@ -39,11 +39,11 @@ namespace RenraVio.Battle
 		/// </summary>
 		public static float AttackSeconds(UnitData unitData)
 		{
-			float numerator = ConfigManager.BattleConfig.baseAttackSeconds;
-			float denominator = (numerator) * (1f / unitData.GetStat(UnitStatIdentifier.agility));
-			float resolution = (Mathf.RoundToInt(denominator / ConfigManager.BattleConfig.attackTimeResolution)) * ConfigManager.BattleConfig.attackTimeResolution;
+			float baseSeconds = ConfigManager.BattleConfig.baseAttackSeconds;
+			float seconds = (baseSeconds) * (1f / unitData.GetStat(UnitStatIdentifier.agility));
+			float roundedSeconds = (Mathf.RoundToInt(seconds / ConfigManager.BattleConfig.attackTimeResolution)) * ConfigManager.BattleConfig.attackTimeResolution;
 
-			return resolution;
+			return roundedSeconds;
 		}
 
 		/// <summary>
@@ -447,10 +447,10 @@ namespace RenraVio.Battle
 		public static int ComputeCurrentScore()
 		{
 			int score = 0;
-			int lev = DataManager.I.GetGameState().profile.challengelevel;
-			int winStr = DataManager.I.GetGameState().profile.winstreak;
-			int bat = DataManager.I.GetGameState().profile.totalbattles;
-			int win = DataManager.I.GetGameState().profile.totalwins;
+			int challengeLevel = DataManager.I.GetGameState().profile.challengelevel;
+			int winStreak = DataManager.I.GetGameState().profile.winstreak;
+			int battles = DataManager.I.GetGameState().profile.totalbattles;
+			int wins = DataManager.I.GetGameState().profile.totalwins;
 			// Only unlocked units count. The three subtracted are the minimum level sum the game
 			// expects.
 			int lvSum = DataManager.I.unitManager.UnitDatas.Where(u => DataManager.I.unlockManager.IsUnlocked(u.Item)).Sum(u => u.Level);
@@ -460,15 +460,15 @@ namespace RenraVio.Battle
 				finalLvSum = 0;
 				Debug.LogWarning("Errore: impossibile avere meno di 3 come somma dei livelli dei Selmebex!");
 			}
-			int finalBatTrain = bat - win;
-			if (finalBatTrain < 0)
+			int finalLosses = battles - wins;
+			if (finalLosses < 0)
 			{
-				finalBatTrain = 0;
+				finalLosses = 0;
                 Debug.LogWarning("Errore: impossibile avere piu vittorie che partite fatte!");
 			}
 			// With challenge level 2, 10 wins, 5 losses and finalLvSum 7 the score is 2000 + 200 -
 			// 50 + 210 = 2360. Negative scores become 0.
-			score = 1000 * lev + 20 * win - 10 * finalBatTrain + 30 * finalLvSum; 
+			score = 1000 * challengeLevel + 20 * wins - 10 * finalLosses + 30 * finalLvSum; 
 
 			if (score < 0)
 			{
