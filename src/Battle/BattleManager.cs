@@ -833,7 +833,7 @@ namespace RenraVio.Battle
                 shardsGain = Singleton<DataManager>.I.matchManager.GetNextChallengeData().shards;
             }
 
-            MatchResult r = new MatchResult()
+            MatchResult matchResult = new MatchResult()
             {
                 matchType = matchType,
 
@@ -849,7 +849,7 @@ namespace RenraVio.Battle
             };
 
             // Setup the match results
-            Singleton<DataManager>.I.matchManager.SetMatchResults( r );
+            Singleton<DataManager>.I.matchManager.SetMatchResults( matchResult );
         }
 
         #endregion
@@ -1031,15 +1031,15 @@ namespace RenraVio.Battle
 
         private bool CheckBattleEnd()
         {
-            bool k = false;
-            foreach ( var t in battleTeams )
+            bool anyTeamDead = false;
+            foreach ( var team in battleTeams )
             {
-                if ( t.AllUnitsDead() )
+                if ( team.AllUnitsDead() )
                 {
-                    k = true;
+                    anyTeamDead = true;
                 }
             }
-            return k;
+            return anyTeamDead;
         }
 
         private void CheckInstantBattles()
