@@ -269,16 +269,16 @@ namespace RenraVio.Battle
                 float weaknessScore = 0f;
                 // A missing or dead opponent in front of slot i counts as unpaired. That zeroes
                 // the weakness, physical, elemental and finisher terms.
-                var opo = BattleManager.I.GetFrontOpponentUnit(battleTeam, i);
-                bool havePairedOpponent = opo != null  && !opo.IsDead;
+                var opponent = BattleManager.I.GetFrontOpponentUnit(battleTeam, i);
+                bool havePairedOpponent = opponent != null  && !opponent.IsDead;
 
                 if (havePairedOpponent)
                 {
-                    if (ElementsHelper.IsElementStrongAgainst(battleUnit.Element, opo.Element))
+                    if (ElementsHelper.IsElementStrongAgainst(battleUnit.Element, opponent.Element))
                     {
                         weaknessScore += ConfigManager.I.battleConfig.aiStrongElementScore;
                     }
-                    else if (ElementsHelper.IsElementWeakAgainst(battleUnit.Element, opo.Element))
+                    else if (ElementsHelper.IsElementWeakAgainst(battleUnit.Element, opponent.Element))
                     {
                         weaknessScore += ConfigManager.I.battleConfig.aiWeakElementScore;
                     }
@@ -300,8 +300,8 @@ namespace RenraVio.Battle
                 {
                     // The 1f factor forces float division. Example: attack 10 vs 8 over defence 5
                     // and 4 gives 80 / 20 = 4. A zero defence yields infinity.
-                    physicalScore = 1f * battleUnit.GetStat("attackPhysical") * opo.GetStat("attackPhysical") /
-                                    (battleUnit.GetStat("defencePhysical") * opo.GetStat("defencePhysical"));
+                    physicalScore = 1f * battleUnit.GetStat("attackPhysical") * opponent.GetStat("attackPhysical") /
+                                    (battleUnit.GetStat("defencePhysical") * opponent.GetStat("defencePhysical"));
                 }
                 physicalScore *= ConfigManager.I.battleConfig.aiPhysicalWeight;
                 debugValue = debugValue + " P " + physicalScore.ToString("0.00");
@@ -312,7 +312,7 @@ namespace RenraVio.Battle
                 {
                     // Example: elemental attack 12 against elemental defence 6 gives 2. The score
                     // is zeroed when the unit cannot perform any elemental attack.
-                    elementalScore = 1f * battleUnit.GetStat("attackElemental") / opo.GetStat("defenceElemental");
+                    elementalScore = 1f * battleUnit.GetStat("attackElemental") / opponent.GetStat("defenceElemental");
                     if (!battleUnit.CanPerformAnElementalAttack())
                     {
                         elementalScore = 0;
@@ -361,11 +361,11 @@ namespace RenraVio.Battle
                 float finisherScore = 0f;
                 if (havePairedOpponent)
                 {
-                    float opponentRHPrate = 1f * opo.RemainingHealth / BattleFormulas.MaxHealth(opo);
-                    float opponentVitRateRate = 2f * opo.GetStat("vitality") / opo.BattleTeam.Units.Max(u => u.GetStat("vitality"));
-                    float opponentPDefRateRate = 0.5f * opo.GetStat("defencePhysical") / opo.BattleTeam.Units.Max(u => u.GetStat("defencePhysical"));
-                    float opponentEDefRate = 0.5f * opo.GetStat("defenceElemental") / opo.BattleTeam.Units.Max(u => u.GetStat("defenceElemental"));
-                    float opponentSurvivalRate = (opponentRHPrate * opponentVitRateRate + opponentPDefRateRate + opponentEDefRate) / 3;
+                    float opponentRHPrate = 1f * opponent.RemainingHealth / BattleFormulas.MaxHealth(opponent);
+                    float opponentVitRate = 2f * opponent.GetStat("vitality") / opponent.BattleTeam.Units.Max(u => u.GetStat("vitality"));
+                    float opponentPDefRate = 0.5f * opponent.GetStat("defencePhysical") / opponent.BattleTeam.Units.Max(u => u.GetStat("defencePhysical"));
+                    float opponentEDefRate = 0.5f * opponent.GetStat("defenceElemental") / opponent.BattleTeam.Units.Max(u => u.GetStat("defenceElemental"));
+                    float opponentSurvivalRate = (opponentRHPrate * opponentVitRate + opponentPDefRate + opponentEDefRate) / 3;
 
                     // Uses the same survival formula on the opponent, measured against its own
                     // team. A nearly beaten opponent scores close to 1.
