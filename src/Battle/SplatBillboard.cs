@@ -28,15 +28,14 @@ public class SplatBillboard : MonoBehaviour
         SplatOnPos(onWorldPivot.transform.position);
     }
 
-    public void SplatOnPos(Vector3 p)
+    public void SplatOnPos(Vector3 worldPos)
     {
-        var wp = p;
-        var servenScreenPos = MonoSingleton<BattlePositioner>.I.camera3D.WorldToScreenPoint(wp);
+        var camera3DScreenPos = MonoSingleton<BattlePositioner>.I.camera3D.WorldToScreenPoint(worldPos);
         // The ortho camera ignores depth for x and y, so world z is kept only to order sprites.
-        servenScreenPos.z = wp.z;
-        var worldSlotPos = MonoSingleton<BattlePositioner>.I.cameraOrtho.ScreenToWorldPoint(servenScreenPos);
+        camera3DScreenPos.z = worldPos.z;
+        var worldSlotPos = MonoSingleton<BattlePositioner>.I.cameraOrtho.ScreenToWorldPoint(camera3DScreenPos);
 
-        Debug.DrawLine(MonoSingleton<BattlePositioner>.I.camera3D.transform.position, wp, Color.blue);
+        Debug.DrawLine(MonoSingleton<BattlePositioner>.I.camera3D.transform.position, worldPos, Color.blue);
         Debug.DrawLine(MonoSingleton<BattlePositioner>.I.cameraOrtho.transform.position, worldSlotPos, Color.green);
 
         transform.position = worldSlotPos;
