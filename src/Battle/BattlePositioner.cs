@@ -68,8 +68,8 @@ public class BattlePositioner : MonoSingleton<BattlePositioner>
 	/// </summary>
 	public static Vector3 WorldToPlane(Vector3 p)
 	{
-		var points = Camera.main.WorldToScreenPoint(p);
-		return ScreenToPlane(points);
+		var screenPoint = Camera.main.WorldToScreenPoint(p);
+		return ScreenToPlane(screenPoint);
 	}
 
 	public static Vector3 ScreenToPlane(Vector3 p)

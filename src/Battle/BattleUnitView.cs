@@ -244,21 +244,21 @@ public class BattleUnitView : MonoBehaviour
 		// are sent behind at sorting order -5; RestoreUnitsSortingOrder undoes this afterwards.
 		if (actionType == BattleActionType.ElementalAttack)
 		{
-			var dSlotId = defendingUnitView.slot.SideSlotIndex;
+			var targetSideSlot = defendingUnitView.slot.SideSlotIndex;
 			var targetTeamUnits = MonoSingleton<BattleManagerView>.I.GetUnitsOfTeam(defendingUnitView.battleUnit.BattleTeam);
 			foreach (var u in targetTeamUnits)
 			{
-				if (u.Slot.SideSlotIndex <= dSlotId)
+				if (u.Slot.SideSlotIndex <= targetSideSlot)
 				{
 					u.unitImageGo.GetComponent<SpriteRenderer>().sortingOrder = -5;
 				}
 			}
 
-            var pSlotId = slot.SideSlotIndex;
+            var attackerSideSlot = slot.SideSlotIndex;
             var atkTeamUnits = MonoSingleton<BattleManagerView>.I.GetUnitsOfTeam(battleUnit.BattleTeam);
             foreach (var u in atkTeamUnits)
             {
-                if (u.Slot.SideSlotIndex <= pSlotId)
+                if (u.Slot.SideSlotIndex <= attackerSideSlot)
                 {
                     u.unitImageGo.GetComponent<SpriteRenderer>().sortingOrder = -5;
                 }
@@ -448,9 +448,9 @@ public class BattleUnitView : MonoBehaviour
         SetCutoff(1);
     }
 
-	private void SetCutoff(float v)
+	private void SetCutoff(float cutoff)
 	{
-        unitImageGo.GetComponent<SpriteRenderer>().material.SetFloat("_Cutoff", v);
+        unitImageGo.GetComponent<SpriteRenderer>().material.SetFloat("_Cutoff", cutoff);
     }
 
     void EndActing()
