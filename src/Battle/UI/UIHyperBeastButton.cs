@@ -45,9 +45,9 @@ namespace RenraVio.Battle.UI
       actionTeam.onActionPerform += HandleActionPerform;
     }
 
-    void HandleActionPerform(BattleTeam arg1, BattleActionType arg2)
+    void HandleActionPerform(BattleTeam team, BattleActionType actionType)
     {
-      if (arg2 == BattleActionType.HyperBeastAttack)
+      if (actionType == BattleActionType.HyperBeastAttack)
       {
         gameObject.SetActive(false);
       }

@@ -46,11 +46,11 @@ namespace RenraVio.Battle.UI
 
       GetComponentInChildren<UIUnitBattleAvatarButton>().SetUnit(battleUnitView);
 
-      battleUnitView.BattleUnit.onActionPerform += RemoveAction;
+      battleUnitView.BattleUnit.onActionPerform += HandleActionPerform;
       battleUnitView.BattleUnit.onDie += HandleDeath;
     }
 
-    void RemoveAction(BattleUnit arg1, BattleActionType actionType, UnitActionParameters arg3, System.Action arg4)
+    void HandleActionPerform(BattleUnit battleUnit, BattleActionType actionType, UnitActionParameters pars, System.Action actionLogic)
     {
       if (actionType == BattleActionType.ElementalAttack)
       {
