@@ -29,20 +29,20 @@ namespace RenraVio.Battle.UI
     {
       if (!isActiveAndEnabled) return;
 
-      var computedValue = Mathf.InverseLerp(maxWidth, minWidth, fillerBar.rect.width);
-      var computedValue2 = Mathf.MoveTowards(computedValue, v, barFillSpeed * Time.deltaTime);
+      var currentValue = Mathf.InverseLerp(maxWidth, minWidth, fillerBar.rect.width);
+      var newValue = Mathf.MoveTowards(currentValue, v, barFillSpeed * Time.deltaTime);
 
-      fillerBar.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Mathf.Lerp(maxWidth, minWidth, computedValue2));
+      fillerBar.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Mathf.Lerp(maxWidth, minWidth, newValue));
 
-      animator.SetFloat("Value", computedValue2);
+      animator.SetFloat("Value", newValue);
       // The full flag makes the charged sound play once per fill, and it resets when the bar drops
       // below 1.
-      if (computedValue2 >= 1 && !full)
+      if (newValue >= 1 && !full)
       {
         full = true;
         SFXManager.I.PlaySFX("Battle_Focus_Charged");
       }
-      else if (computedValue2 < 1)
+      else if (newValue < 1)
       {
         full = false;
       }
