@@ -23,8 +23,7 @@ namespace RenraVio.Battle.UI
 
     public void SetValue(float v)
     {
-      float r = Mathf.Lerp(minRatio, maxRatio, v);
-      uiBar.fillAmount = r;
+      uiBar.fillAmount = Mathf.Lerp(minRatio, maxRatio, v);
     }
   }
 }
