@@ -258,11 +258,11 @@ namespace RenraVio.Battle
 			// Rebuilt from the saved profile codes. Codes with no collection item are skipped, so
 			// the team can hold fewer than TeamSize units.
 			PlayerTeam.ClearTeam();
-			String[] teamNames = DataManager.I.profileManager.PersistentData.GameState.profile.team;
+			String[] teamCodes = DataManager.I.profileManager.PersistentData.GameState.profile.team;
 
-			foreach( String key in teamNames )
+			foreach( String code in teamCodes )
 			{
-				CollectionItem collectionItem = DataManager.I.collectionManager.GetFirstItemWithLabelValue("code",key);
+				CollectionItem collectionItem = DataManager.I.collectionManager.GetFirstItemWithLabelValue("code",code);
 				if (collectionItem!=null)
 				{
 					PlayerTeam.AddTeamMember( DataManager.I.unitManager.GetPlayerUnitData( collectionItem.key ) );

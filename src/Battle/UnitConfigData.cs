@@ -312,9 +312,9 @@ namespace RenraVio.Battle
 		/// Experience is left unchanged, so level and experience can disagree until AddExperience
 		/// recomputes the level.
 		/// </summary>
-		public void ForceLevel( int _level )
+		public void ForceLevel( int level )
 		{
-			state.level = _level;
+			state.level = level;
 		}
 
 		public override string ToString()
@@ -338,7 +338,7 @@ namespace RenraVio.Battle
 					SheetInterface battleSheet = SheetDataManager.I.BattleDataSheet;
 					// Row j of the rows keyed by this unit holds stat j, and columns "1" to
 					// maxLevel hold the per-level values. Fewer matching rows than nStats throws.
-					List<int> battles = battleSheet.RowIndicesWithValue("key", ItemKey);
+					List<int> statRows = battleSheet.RowIndicesWithValue("key", ItemKey);
 
 					battleData = new UnitBattleData();
 
@@ -353,7 +353,7 @@ namespace RenraVio.Battle
 						int levelIndex = i + 1;
 						for (int j = 0; j < nStats; j++)
 						{
-							string value = battleSheet.GetValue(battles[j], levelIndex.ToString());
+							string value = battleSheet.GetValue(statRows[j], levelIndex.ToString());
 							// Empty or unparsable cells are only logged, so that stat stays 0.
 							if (string.IsNullOrEmpty(value))
 							{
