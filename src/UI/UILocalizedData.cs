@@ -11,12 +11,12 @@ namespace RenraVio.UI {
         public bool showEvenIfLocked;
 
         public void RefreshItem(string key) {
-            var itemComponent = GetComponentInChildren<Text>();
+            var textComponent = GetComponentInChildren<Text>();
             var item = Singleton<DataManager>.I.collectionManager.GetItem(key);
             if(Singleton<DataManager>.I.unlockManager.IsUnlocked(item) || showEvenIfLocked)
-                Localization.GetTextUI(itemComponent, prefix + "_" + item.key);
+                Localization.GetTextUI(textComponent, prefix + "_" + item.key);
             else
-                itemComponent.text = "...";
+                textComponent.text = "...";
         }
     }
 }

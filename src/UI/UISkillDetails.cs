@@ -7,12 +7,12 @@ namespace RenraVio.UI
 	{
 		void OnEnable()
 		{
-			var unlockedGo = GetComponent<Text>();
+			var textComponent = GetComponent<Text>();
 			CollectionItem itemData = UISession.I.currentSelectedItem;
 			int skillNumber = UISession.I.currentSelectedSkillNumber;
 			// The text is a plain placeholder made from the key and the skill number, not
 			// localized.
-			unlockedGo.text = itemData.key + " skill " + skillNumber;
+			textComponent.text = itemData.key + " skill " + skillNumber;
 		}
 	}
 }

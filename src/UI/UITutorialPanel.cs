@@ -24,10 +24,10 @@ namespace RenraVio.UI {
         public void RealignToAnchors(RectTransform rt, Vector2 anchorsMin, Vector2 anchorsMax) {
             // Only the pivot position is kept, so the rect's world position survives an anchor
             // change but its size is not restored.
-            var worldCorners = rt.position;
+            var worldPosition = rt.position;
             rt.anchorMax = anchorsMax;
             rt.anchorMin = anchorsMin;
-            rt.position = worldCorners;
+            rt.position = worldPosition;
         }
 
         public void ShowPanel() {
