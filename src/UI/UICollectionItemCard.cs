@@ -43,13 +43,13 @@ namespace RenraVio.UI
 			uiCard.SetCardLocked(!unlocked);
 
             //new content bubble atatching
-			UINewContent uiNewContentOld = GetComponentInChildren<UINewContent>(true);
+			UINewContent uiNewContent = GetComponentInChildren<UINewContent>(true);
 			// The new-content bubble is moved under the card's animated pivot so it moves with the
 			// card, then filtered to this one item key.
-			uiNewContentOld.transform.SetParent(uiCard.animPivotTr);
-			uiNewContentOld.filterLabel="key";
-			uiNewContentOld.filterValue=itemKey; 
-			uiNewContentOld.OnEnable();
+			uiNewContent.transform.SetParent(uiCard.animPivotTr);
+			uiNewContent.filterLabel="key";
+			uiNewContent.filterValue=itemKey; 
+			uiNewContent.OnEnable();
 		}
 	}
 }

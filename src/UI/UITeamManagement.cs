@@ -462,13 +462,13 @@ namespace RenraVio.UI
         IEnumerator AutoScrollCO(Vector2 targetNormalizedPosition, UIUnitButton targetUnitButton)
         {
             // Only y is animated; x is always set to 0 each frame.
-            Vector2 v2 = Vector2.zero;
+            Vector2 scrollPosition = Vector2.zero;
             
             // Stops within 0.01 of the target. The speed is in normalised units per second.
             while(Math.Abs(scrollRect.normalizedPosition.y - targetNormalizedPosition.y) > .01f)
             {
-                v2.y = Mathf.MoveTowards(scrollRect.normalizedPosition.y, targetNormalizedPosition.y, Time.deltaTime * autoScrollSpeed);
-                scrollRect.normalizedPosition = v2;
+                scrollPosition.y = Mathf.MoveTowards(scrollRect.normalizedPosition.y, targetNormalizedPosition.y, Time.deltaTime * autoScrollSpeed);
+                scrollRect.normalizedPosition = scrollPosition;
                 yield return null;
             }
 
