@@ -28,7 +28,7 @@ namespace RenraVio.UI
 
 		UICollectionItemTabGroup tabGroup;
 
-		UIRefreshNewContent UIRefreshNewContent;
+		UIRefreshNewContent uiRefreshNewContent;
 		
 		//Serve perchè il PopulateMesh delle barre degli skills continua ad andare anche se l'oggetto non è attivo
 		bool keepUpdatingScrollPosition;
@@ -43,7 +43,7 @@ namespace RenraVio.UI
 			var tabGroup = GetComponentInChildren<UICollectionItemTabGroup>(true);
 			tabGroup.Initialise(this);
 
-			UIRefreshNewContent = FindObjectOfType<UIRefreshNewContent>();
+			uiRefreshNewContent = FindObjectOfType<UIRefreshNewContent>();
 
 			//Only allow combat tab to be shown when battle mode is enabled
 			infoTabType = (InfoTabType)(ConfigManager.I.appConfig.disableBattle ? 0 : 1);
@@ -67,7 +67,7 @@ namespace RenraVio.UI
 				// Viewing an unlocked item clears its new flag, and then the new-content badges
 				// are recomputed.
 				itemData.isNew = false;
-				UIRefreshNewContent.OnEnable();
+				uiRefreshNewContent.OnEnable();
 			}
 
 			if(!unlocked)
