@@ -16,10 +16,8 @@ namespace RenraVio.UI
 		void OnTrigger()
 		{
 			//Only allow combat tab to be clicked when battle mode is enabled
-			var selectedTabType = (InfoTabType)(ConfigManager.I.appConfig.disableBattle ? 0 : 1);
+			var selectedTabType = ConfigManager.I.appConfig.disableBattle ? InfoTabType.Info : InfoTabType.Combat;
 
-			// The cast relies on the enum order, Info = 0 and Combat = 1, so with battle disabled
-			// the detail screen opens on Info.
 			UISession.I.SetCurrentSelectedCollectionTabType(selectedTabType);
 			UISession.I.SetCurrentSelectedItem(itemKey);
 			UIManager.I.ShowMenu(UIMenuType.CollectionItem);

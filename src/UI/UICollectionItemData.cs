@@ -46,7 +46,7 @@ namespace RenraVio.UI
 			uiRefreshNewContent = FindObjectOfType<UIRefreshNewContent>();
 
 			//Only allow combat tab to be shown when battle mode is enabled
-			infoTabType = (InfoTabType)(ConfigManager.I.appConfig.disableBattle ? 0 : 1);
+			infoTabType = ConfigManager.I.appConfig.disableBattle ? InfoTabType.Info : InfoTabType.Combat;
 		}
 
 		void OnEnable()
