@@ -29,8 +29,7 @@ namespace RenraVio.UI
 
                     // The bonus name is used unchanged for both the type and name localization
                     // keys.
-                    var uiBonusName = bonusName;
-                    unlockItemData.type = Localization.GetText("unlock_type_" + uiBonusName);
+                    unlockItemData.type = Localization.GetText("unlock_type_" + bonusName);
                     unlockItemData.name = Localization.GetText("unlock_name_" + bonusName);
                     unlockItemData.mainSprite = DataLoader.LoadUnlockSprite(bonusName, true);
 
