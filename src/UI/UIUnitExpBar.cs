@@ -15,7 +15,7 @@ namespace RenraVio.UI {
             var nextLevelPoints = Battle.BattleFormulas.LevelToExperience(data.Level + 1);
             // Experience between the two level thresholds maps to 0..1, e.g. halfway gives 188 of
             // 376 width; InverseLerp clamps values outside that range.
-            FillExperienceBar(Mathf.InverseLerp(prevLevelPoints, nextLevelPoints, (float) data.Experience));
+            FillExperienceBar(Mathf.InverseLerp(prevLevelPoints, nextLevelPoints, data.Experience));
         }
 
         void FillExperienceBar(float v) {
