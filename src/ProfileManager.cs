@@ -787,9 +787,9 @@ namespace RenraVio
             }
             if (verbose) Debug.Log($"Profile: {request}");
 
-            var useTimer = true;
+            var remote = true;
 
-            yield return Singleton<DataManager>.I.LoadResponse(request, data, response, useTimer);
+            yield return Singleton<DataManager>.I.LoadResponse(request, data, response, remote);
             
             if (verbose)
             {
@@ -914,8 +914,8 @@ namespace RenraVio
         /// </summary>
         public string GetConfigParameter(string key)
         {
-            var appConfig = MonoSingleton<RenraVio.SheetDataManager>.I.AppConfigSheet;
-            return appConfig.GetValue(appConfig.RowIndexWithValue("parameter", key), "value");
+            var appSheet = MonoSingleton<RenraVio.SheetDataManager>.I.AppConfigSheet;
+            return appSheet.GetValue(appSheet.RowIndexWithValue("parameter", key), "value");
         }
         
         [Serializable]
