@@ -45,10 +45,10 @@ namespace RenraVio
 			// Reuses the source whose current clip name contains sfxName, so a sound that
 			// disallows multiples restarts on its own channel instead of stacking. The match is by
 			// substring.
-			AudioSource tempSource = sources.FirstOrDefault( x => x.clip != null && x.clip.name.Contains( sfxName ) );
-			if( tempSource )
+			AudioSource sourceWithClip = sources.FirstOrDefault( x => x.clip != null && x.clip.name.Contains( sfxName ) );
+			if( sourceWithClip )
 			{
-				return tempSource;
+				return sourceWithClip;
 			}
 
 			return GetNewSource();
@@ -61,23 +61,23 @@ namespace RenraVio
 		private AudioSource GetNewSource()
 		{
 			int initialSource = currentSource;
-			AudioSource temp = sources[currentSource];
+			AudioSource source = sources[currentSource];
 
-			while( temp.isPlaying )
+			while( source.isPlaying )
 			{
 				++currentSource;
 				if( currentSource == sources.Length )
 				{
 					currentSource = 0;
 				}
-				temp = sources[currentSource];
+				source = sources[currentSource];
 				if( initialSource == currentSource )
 				{
 					break; // we've run a full loop
 				}
 			}
 
-			return temp;
+			return source;
 		}
 
 		/// <summary>
