@@ -87,8 +87,8 @@ public class Localization{
         // Wraps the unfixed text at the label's current size, so the breaks match the original
         // reading order.
         textGen.Populate (originalText, textUI.GetGenerationSettings (textUI.rectTransform.rect.size));
-        int c = textGen.lineCount;
-        if(c <= 1) {
+        int lineCount = textGen.lineCount;
+        if(lineCount <= 1) {
             textUI.text = ArabicFixer.Fix(originalText);
             return;
         }
