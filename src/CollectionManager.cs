@@ -88,13 +88,13 @@ namespace RenraVio
 			if (MonoSingleton<ConfigManager>.I.appConfig.useGoogleSheets)
 			{
 				// build collections from sheet rows
-				box.SheetInterface ci = MonoSingleton<SheetDataManager>.I.CollectionSheet;
-				int nItems = ci.ValueRowsNumber;
+				box.SheetInterface collectionSheet = MonoSingleton<SheetDataManager>.I.CollectionSheet;
+				int nItems = collectionSheet.ValueRowsNumber;
 				itemsData = new CollectionItemsData();
 				itemsData.items = new CollectionItem[nItems];
 				for (int i = 0; i < nItems; i++)
 				{
-					List<string> itemData = ci.GetValueRow(i);
+					List<string> itemData = collectionSheet.GetValueRow(i);
 					// The first cell becomes the item key and the remaining cells become its data,
 					// so data[0] matches label index 0.
 					CollectionItem itemEntry = new CollectionItem(itemData[0], itemData.GetRange(1, itemData.Count - 1).ToArray());
